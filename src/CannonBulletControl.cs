@@ -1,0 +1,81 @@
+/*
+ * Moves a bullet every frame along a fixed world axis chosen by fireDirection and reacts to
+ * trigger contacts. A player contact may kill the player, a cannon tower is ignored, and anything
+ * else spawns a short-lived effect and removes the bullet.
+ */
+using UnityEngine;
+
+public class CannonBulletControl : MonoBehaviour
+{
+    public int fireDirection;
+
+    public float speed;
+
+    [SerializeField]
+    private GameObject touchWallFxPrefab;
+
+    private Transform myTransform;
+
+    private void Start()
+    {
+        // Start runs before the first Update, so the cached transform is ready when movement
+        // begins.
+        this.myTransform = base.transform;
+    }
+
+    private void Update()
+    {
+        // This stays zero for any fireDirection outside 0–3, so such a bullet never moves.
+        Vector3 value = Vector3.zero;
+        switch (this.fireDirection)
+        {
+            case 0:
+                value = Vector3.back;
+                break;
+            case 1:
+                value = Vector3.left;
+                break;
+            case 2:
+                value = Vector3.forward;
+                break;
+            case 3:
+                value = Vector3.right;
+                break;
+        }
+        // Space.World keeps the travel axis independent of the bullet's own rotation.
+        this.myTransform.Translate(value * this.speed * Time.fixedDeltaTime, Space.World);
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag.Equals(Defines.TAG_PLAYER))
+        {
+            // The bullet is never destroyed on player contact, so it keeps flying after a kill or
+            // a harmless touch.
+            if (!Data_Game.instance.autoCreateRoadDotMode)
+            {
+                PlayerControl component = other.transform.GetComponent<PlayerControl>();
+                if (!component.IsDead() && !component.IsInvincible())
+                {
+                    component.KilledBy(base.gameObject);
+                }
+            }
+        }
+        else if (!other.gameObject.CompareTag("CannonTower"))
+        {
+            // The effect appears at the position of the object that was hit, not at the bullet's
+            // position.
+            this.PlayTouchWallFx(other.transform.position);
+            UnityEngine.Object.Destroy(base.gameObject);
+        }
+    }
+
+    private void PlayTouchWallFx(Vector3 pos)
+    {
+        var wallFx = UnityEngine.Object.Instantiate(this.touchWallFxPrefab);
+        wallFx.transform.position = pos;
+        // The effect removes itself 1.2 seconds after it spawns, even though the bullet is
+        // destroyed straight away.
+        UnityEngine.Object.Destroy(wallFx, 1.2f);
+    }
+}

@@ -1,0 +1,690 @@
+using System;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+
+public class Data_Game : MonoBehaviour
+{
+	private void Awake()
+	{
+		if (Data_Game.instance == null)
+		{
+			Data_Game.instance = this;
+			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			this.LoadLevelConfigData();
+			this.InitBoxCoinCfg();
+			return;
+		}
+		UnityEngine.Object.DestroyImmediate(base.gameObject);
+	}
+
+	private void Start()
+	{
+		this.Init();
+	}
+
+	private void InitHerosUnlockList()
+	{
+		string[] array = PlayerPrefs.GetString("HerosUnlockList3").Split(new char[]
+		{
+			';'
+		});
+		this.herosUnlockList.Clear();
+		string[] array2 = array;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			string text = array2[i];
+			int item = 0;
+			if (int.TryParse(text, out item))
+			{
+				this.herosUnlockList.Add(item);
+			}
+		}
+	}
+
+	private void InitHerosShowedNewUnlockList()
+	{
+		string[] array = PlayerPrefs.GetString("HerosShowedNewUnlockList3").Split(new char[]
+		{
+			';'
+		});
+		this.herosShowedNewUnlockList.Clear();
+		string[] array2 = array;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			string text = array2[i];
+			int item = 0;
+			if (int.TryParse(text, out item))
+			{
+				this.herosShowedNewUnlockList.Add(item);
+			}
+		}
+	}
+
+	private void InitCurUninterruptedPlayDays()
+	{
+		this.curUninterruptedPlayDays = PlayerPrefs.GetInt("CurUninterruptedPlayDays3");
+		int @int = PlayerPrefs.GetInt("LastLoginY3", 2000);
+		int int2 = PlayerPrefs.GetInt("LastLoginM3", 1);
+		int int3 = PlayerPrefs.GetInt("LastLoginD3", 1);
+		DateTime d = new DateTime(@int, int2, int3);
+		DateTime dateTime = DateTime.Now.ToLocalTime();
+		TimeSpan timeSpan = dateTime - d;
+		if (timeSpan.Days == 1)
+		{
+			this.curUninterruptedPlayDays++;
+		}
+		else if (timeSpan.Days != 0)
+		{
+			this.curUninterruptedPlayDays = 0;
+		}
+		PlayerPrefs.SetInt("LastLoginY3", dateTime.Year);
+		PlayerPrefs.SetInt("LastLoginM3", dateTime.Month);
+		PlayerPrefs.SetInt("LastLoginD3", dateTime.Day);
+		PlayerPrefs.SetInt("CurUninterruptedPlayDays3", this.curUninterruptedPlayDays);
+	}
+
+	private void InitLevelAlreadyGotKeyList()
+	{
+		string[] array = PlayerPrefs.GetString("LevelAlreadyGotKeyList3").Split(new char[]
+		{
+			';'
+		});
+		this.levelAlreadyGotKeyList.Clear();
+		string[] array2 = array;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			string text = array2[i];
+			int item = 0;
+			if (int.TryParse(text, out item))
+			{
+				this.levelAlreadyGotKeyList.Add(item);
+			}
+		}
+	}
+
+	private void InitCurGotHerosListForTreasureChest()
+	{
+		string[] array = PlayerPrefs.GetString("CurGotHerosListForTreasureChest3").Split(new char[]
+		{
+			';'
+		});
+		this.curGotHerosListForTreasureChest.Clear();
+		string[] array2 = array;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			string text = array2[i];
+			int item = 0;
+			if (int.TryParse(text, out item))
+			{
+				this.curGotHerosListForTreasureChest.Add(item);
+			}
+		}
+	}
+
+	public void Init()
+	{
+		this.Level = PlayerPrefs.GetInt("Level3");
+		this.Coins = PlayerPrefs.GetInt("Coins3");
+		this.RoadDots = PlayerPrefs.GetInt("RoadDots3");
+		this.VibrateOn = PlayerPrefs.GetInt("VibrateOn", 1);
+		this.SoundOn = PlayerPrefs.GetInt("SoundOn", 1);
+		this.Round = PlayerPrefs.GetInt("Round3", 0);
+		this.enableSceneLoadingEffect = (PlayerPrefs.GetInt("EnableSceneLoadingEffect", 0) == 1);
+		this.curUsedPlayerId = PlayerPrefs.GetInt("CurUsedPlayerId3", 1);
+		this.keysCount = PlayerPrefs.GetInt("KeysCount3", 0);
+		this.curCollectedRoadDots = PlayerPrefs.GetInt("CurCollectedRoadDots3", 0);
+		this.lastAddKeysGotCoinsLevel = PlayerPrefs.GetInt("LastAddKeysGotCoinsLevel3", 0);
+		this.curOpenTreasureChestTimes = PlayerPrefs.GetInt("CurOpenTreasureChestTimes3", 1);
+		this.curCoinsTotalCountForKeysGot = PlayerPrefs.GetInt("CurCoinsTotalCountForKeysGot3", 0);
+		this.curLevelTotalCountForKeysGot = PlayerPrefs.GetInt("CurLevelTotalCountForKeysGot3", 0);
+		this.isKeysGotFull = (PlayerPrefs.GetInt("IsKeysGotFull3", 0) != 0);
+		this.InitHerosUnlockList();
+		this.InitHerosShowedNewUnlockList();
+		this.InitCurUninterruptedPlayDays();
+		this.InitLevelAlreadyGotKeyList();
+		this.InitCurGotHerosListForTreasureChest();
+		foreach (int num in this.curGotHerosListForTreasureChest)
+		{
+			Debug.Log(num.ToString() + ",");
+		}
+		ShopManager shopManager = new ShopManager();
+		shopManager.Init();
+		this.curCoinAddition = shopManager.GetCoinAddition(this.curUsedPlayerId);
+		this.UUID = PlayerPrefs.GetString("UUID", "");
+		if (this.UUID == "")
+		{
+			this.UUID = CommonHelper.GenerateUID();
+			PlayerPrefs.SetString("UUID", this.UUID);
+		}
+	}
+
+	private void SaveHerosUnlockList()
+	{
+		string text = "";
+		foreach (int num in this.herosUnlockList)
+		{
+			text += num.ToString();
+			text += ";";
+		}
+		PlayerPrefs.SetString("HerosUnlockList3", text);
+	}
+
+	private void SaveHerosShowedNewUnlockList()
+	{
+		string text = "";
+		foreach (int num in this.herosShowedNewUnlockList)
+		{
+			text += num.ToString();
+			text += ";";
+		}
+		PlayerPrefs.SetString("HerosShowedNewUnlockList3", text);
+	}
+
+	private void SaveLevelAlreadyGotKeyList()
+	{
+		string text = "";
+		foreach (int num in this.levelAlreadyGotKeyList)
+		{
+			text += num.ToString();
+			text += ";";
+		}
+		PlayerPrefs.SetString("LevelAlreadyGotKeyList3", text);
+	}
+
+	private void SaveCurGotHerosListForTreasureChest()
+	{
+		string text = "";
+		foreach (int num in this.curGotHerosListForTreasureChest)
+		{
+			text += num.ToString();
+			text += ";";
+		}
+		PlayerPrefs.SetString("CurGotHerosListForTreasureChest3", text);
+	}
+
+	public void SaveData()
+	{
+		PlayerPrefs.SetInt("Level3", this.Level);
+		PlayerPrefs.SetInt("Coins3", this.Coins);
+		PlayerPrefs.SetInt("RoadDots3", this.RoadDots);
+		PlayerPrefs.SetInt("VibrateOn", this.VibrateOn);
+		PlayerPrefs.SetInt("SoundOn", this.SoundOn);
+		PlayerPrefs.SetInt("Round3", this.Round);
+		PlayerPrefs.SetInt("EnableSceneLoadingEffect", (!this.enableSceneLoadingEffect) ? 0 : 1);
+		PlayerPrefs.SetInt("CurUsedPlayerId3", this.curUsedPlayerId);
+		PlayerPrefs.SetInt("KeysCount3", this.keysCount);
+		PlayerPrefs.SetInt("CurOpenTreasureChestTimes3", this.curOpenTreasureChestTimes);
+		PlayerPrefs.SetInt("CurCoinsTotalCountForKeysGot3", this.curCoinsTotalCountForKeysGot);
+		PlayerPrefs.SetInt("CurLevelTotalCountForKeysGot3", this.curLevelTotalCountForKeysGot);
+		PlayerPrefs.SetInt("CurCollectedRoadDots3", this.curCollectedRoadDots);
+		PlayerPrefs.SetInt("LastAddKeysGotCoinsLevel3", this.lastAddKeysGotCoinsLevel);
+		this.SaveHerosUnlockList();
+		this.SaveHerosShowedNewUnlockList();
+		this.SaveLevelAlreadyGotKeyList();
+		this.SaveCurGotHerosListForTreasureChest();
+	}
+
+	public void AddLevel()
+	{
+		if (Data_Game.instance.Level >= this.levelList.Count - 1)
+		{
+			this.Level = 0;
+			this.AddRound();
+		}
+		else
+		{
+			this.Level++;
+		}
+	}
+
+	private void AddRound()
+	{
+		this.Round++;
+	}
+
+	public int AddCoins(int val)
+	{
+		this.Coins += val;
+		return this.Coins;
+	}
+
+	public int AddRoadDots(int val)
+	{
+		this.RoadDots += val;
+		return this.RoadDots;
+	}
+
+	public int GetCoins()
+	{
+		return this.Coins;
+	}
+
+	private void LoadLevelConfigData()
+	{
+		JsonData jsonData = JsonMapper.ToObject(((TextAsset)Resources.Load("LevelData/level")).text);
+		this.levelList = new List<int>();
+		if (jsonData.ContainsKey("level_list"))
+		{
+			JsonData jsonData2 = jsonData["level_list"];
+			if (jsonData2.IsArray)
+			{
+				for (int num = 0; num < jsonData2.Count; num++)
+				{
+					this.levelList.Add((int)jsonData2[num]);
+				}
+			}
+		}
+	}
+
+	public string GetNextLevelName()
+	{
+		if (this.Level < this.levelList.Count)
+		{
+			return this.levelList[this.Level].ToString();
+		}
+		return this.levelList[0].ToString();
+	}
+
+	public int GetCurDisplayLevel()
+	{
+		return this.Level + Data_Game.instance.Round * this.levelList.Count + 1;
+	}
+
+	public bool IsHeroUnlocked(int id)
+	{
+		foreach (int num in this.herosUnlockList)
+		{
+			if (num == id)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SetUnlockedHero(int id)
+	{
+		if (this.IsHeroUnlocked(id))
+		{
+			return;
+		}
+		this.herosUnlockList.Add(id);
+	}
+
+	public bool IsHeroAlreadyShowUnlockTip(int id)
+	{
+		foreach (int num in this.herosShowedNewUnlockList)
+		{
+			if (num == id)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SetNewUnlockTipShowed(int id)
+	{
+		if (this.IsHeroAlreadyShowUnlockTip(id))
+		{
+			return;
+		}
+		this.herosShowedNewUnlockList.Add(id);
+	}
+
+	public void ResetData()
+	{
+		this.Level = 0;
+		this.Score = 0;
+		this.Money = 0;
+		this.Coins = 0;
+		this.RoadDots = 0;
+		this.VibrateOn = 1;
+		this.SoundOn = 1;
+		this.Round = 0;
+		this.curUsedPlayerId = 1;
+		this.curUninterruptedPlayDays = 0;
+		this.herosUnlockList.Clear();
+		this.enableSceneLoadingEffect = true;
+		PlayerPrefs.DeleteAll();
+	}
+
+	public int GetActualCoins(int coins)
+	{
+		return (int)Mathf.Ceil((float)coins + (float)coins * (this.curCoinAddition / 100f));
+	}
+
+	private bool InitBoxCoinCfg()
+	{
+		this.boxCoinDict = new Dictionary<int, Data_Game.LEVEL_BOX_ITEM>();
+		string[] array = ((TextAsset)Resources.Load("LevelData/exp_box")).text.Split(new char[]
+		{
+			'\n'
+		});
+		if (array.Length < 2)
+		{
+			return false;
+		}
+		for (int i = 1; i < array.Length; i++)
+		{
+			string[] array2 = array[i].Split(new char[]
+			{
+				','
+			});
+			if (array2.Length >= 34)
+			{
+				int key = int.Parse(array2[0]);
+				Data_Game.LEVEL_BOX_ITEM level_BOX_ITEM = new Data_Game.LEVEL_BOX_ITEM();
+				level_BOX_ITEM.totalWeight = 0;
+				level_BOX_ITEM.coinItems = new List<Data_Game.BOX_COIN_ITEM>();
+				int num = 2;
+				int num2 = 0;
+				for (int j = 0; j < 16; j++)
+				{
+					Data_Game.BOX_COIN_ITEM box_COIN_ITEM = new Data_Game.BOX_COIN_ITEM();
+					box_COIN_ITEM.num = int.Parse(array2[num]);
+					box_COIN_ITEM.weight = int.Parse(array2[num + 1]);
+					if (box_COIN_ITEM.weight > 0)
+					{
+						box_COIN_ITEM.min = num2;
+						box_COIN_ITEM.max = num2 + box_COIN_ITEM.weight - 1;
+						num2 = box_COIN_ITEM.max + 1;
+						level_BOX_ITEM.totalWeight += box_COIN_ITEM.weight;
+						level_BOX_ITEM.coinItems.Add(box_COIN_ITEM);
+					}
+					num += 2;
+				}
+				this.boxCoinDict.Add(key, level_BOX_ITEM);
+			}
+		}
+		return true;
+	}
+
+	public int GetBoxGeneratedCoinNum(int levelId)
+	{
+		if (!this.boxCoinDict.ContainsKey(levelId))
+		{
+			return 3;
+		}
+		int num = UnityEngine.Random.Range(0, this.boxCoinDict[levelId].totalWeight);
+		foreach (Data_Game.BOX_COIN_ITEM box_COIN_ITEM in this.boxCoinDict[levelId].coinItems)
+		{
+			if (num >= box_COIN_ITEM.min && num <= box_COIN_ITEM.max)
+			{
+				return box_COIN_ITEM.num;
+			}
+		}
+		return 3;
+	}
+
+	public void AddKey(int count = 1)
+	{
+		this.keysCount += count;
+		if (this.keysCount > 3)
+		{
+			this.keysCount = 3;
+		}
+	}
+
+	public void ReduceKey(int count = 1)
+	{
+		this.keysCount -= count;
+		if (this.keysCount <= 0)
+		{
+			this.keysCount = 0;
+			this.curCoinsTotalCountForKeysGot = 0;
+			this.curLevelTotalCountForKeysGot = 0;
+		}
+		if (this.keysCount < 3)
+		{
+			this.isKeysGotFull = false;
+			PlayerPrefs.SetInt("IsKeysGotFull3", 0);
+		}
+	}
+
+	public int GetCurKeyCount()
+	{
+		return this.keysCount;
+	}
+
+	public bool IsLevelGotKey(int displayLevelId)
+	{
+		foreach (int num in this.levelAlreadyGotKeyList)
+		{
+			if (num == displayLevelId)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SetLevelGotKey(int displayLevelId)
+	{
+		if (this.IsLevelGotKey(displayLevelId))
+		{
+			return;
+		}
+		this.levelAlreadyGotKeyList.Add(displayLevelId);
+		this.SaveLevelAlreadyGotKeyList();
+	}
+
+	public int GetCurOpenTreasureChestTimes()
+	{
+		return this.curOpenTreasureChestTimes;
+	}
+
+	public void SetCurOpenTreasureChestTimes(int val)
+	{
+		this.curOpenTreasureChestTimes = val;
+		PlayerPrefs.SetInt("CurOpenTreasureChestTimes3", this.curOpenTreasureChestTimes);
+	}
+
+	public void AddCurCoinsTotalCountForKeysGot(int count)
+	{
+		if (this.keysCount <= 0)
+		{
+			return;
+		}
+		if (this.isKeysGotFull)
+		{
+			return;
+		}
+		this.curCoinsTotalCountForKeysGot += count;
+		if (this.lastAddKeysGotCoinsLevel != this.GetCurDisplayLevel())
+		{
+			this.curLevelTotalCountForKeysGot++;
+			this.lastAddKeysGotCoinsLevel = this.GetCurDisplayLevel();
+		}
+		if (this.keysCount >= 3)
+		{
+			this.isKeysGotFull = true;
+			PlayerPrefs.SetInt("IsKeysGotFull3", 1);
+		}
+	}
+
+	public int GetCurCoinsTotalCountForKeysGot()
+	{
+		return this.curCoinsTotalCountForKeysGot;
+	}
+
+	public int GetCurLevelTotalCountForKeysGot()
+	{
+		return this.curLevelTotalCountForKeysGot;
+	}
+
+	public bool IsHerosGotForTreasureChest(int id)
+	{
+		foreach (int num in this.curGotHerosListForTreasureChest)
+		{
+			if (num == id)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SetHeroGotForTreasureChest(int id)
+	{
+		if (this.IsHerosGotForTreasureChest(id))
+		{
+			return;
+		}
+		this.curGotHerosListForTreasureChest.Add(id);
+		this.SaveCurGotHerosListForTreasureChest();
+	}
+
+	public float GetSpeedModifiedFactor()
+	{
+		return this.speedModifiedFactor;
+	}
+
+	public float GetTimeModifiedFactor()
+	{
+		return this.timeModifiedFactor;
+	}
+
+	public float speedModifiedFactor
+	{
+		get
+		{
+			return this._speedModifiedFactor;
+		}
+		set
+		{
+			this._speedModifiedFactor = value;
+		}
+	}
+
+	public float timeModifiedFactor
+	{
+		get
+		{
+			return this._timeModifiedFactor;
+		}
+		set
+		{
+			this._timeModifiedFactor = value;
+		}
+	}
+
+	public float playerMoveSpeed
+	{
+		get
+		{
+			return this._playerMoveSpeed;
+		}
+		set
+		{
+			this._playerMoveSpeed = value;
+		}
+	}
+
+	[HideInInspector]
+	public int Level;
+
+	[HideInInspector]
+	public int Score;
+
+	[HideInInspector]
+	public int Money;
+
+	[HideInInspector]
+	public int Coins;
+
+	[HideInInspector]
+	public int RoadDots;
+
+	[HideInInspector]
+	public int Round;
+
+	[HideInInspector]
+	public int curUninterruptedPlayDays;
+
+	[HideInInspector]
+	public int VibrateOn = 1;
+
+	[HideInInspector]
+	public int SoundOn = 1;
+
+	[HideInInspector]
+	public bool enableSceneLoadingEffect;
+
+	[HideInInspector]
+	public int curUsedPlayerId = 1;
+
+	[HideInInspector]
+	public float curCoinAddition;
+
+	[HideInInspector]
+	public int keysCount;
+
+	[HideInInspector]
+	public int curOpenTreasureChestTimes;
+
+	[HideInInspector]
+	public int curCoinsTotalCountForKeysGot;
+
+	[HideInInspector]
+	public int curLevelTotalCountForKeysGot;
+
+	private bool isKeysGotFull;
+
+	private int lastAddKeysGotCoinsLevel;
+
+	[HideInInspector]
+	public int curCollectedRoadDots;
+
+	[HideInInspector]
+	public string UUID;
+
+	[HideInInspector]
+	public static bool logoShowed = false;
+
+	private List<int> herosUnlockList = new List<int>();
+
+	private List<int> herosShowedNewUnlockList = new List<int>();
+
+	private List<int> levelAlreadyGotKeyList = new List<int>();
+
+	private List<int> curGotHerosListForTreasureChest = new List<int>();
+
+	public static Data_Game instance;
+
+	[HideInInspector]
+	public List<int> levelList;
+
+	[HideInInspector]
+	public bool autoCreateRoadDotMode;
+
+	[SerializeField]
+	private float _speedModifiedFactor = 1f;
+
+	[SerializeField]
+	private float _timeModifiedFactor = 1f;
+
+	[SerializeField]
+	private float _playerMoveSpeed = 12f;
+
+	private Dictionary<int, Data_Game.LEVEL_BOX_ITEM> boxCoinDict;
+
+	public class LEVEL_BOX_ITEM
+	{
+		public List<Data_Game.BOX_COIN_ITEM> coinItems;
+
+		public int totalWeight;
+	}
+
+	public class BOX_COIN_ITEM
+	{
+		public int weight;
+
+		public int min;
+
+		public int max;
+
+		public int num;
+	}
+}

@@ -1,0 +1,47 @@
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class FinalPoint : GameObjBase
+{
+    // the config string of this obstacle, comma separated
+    // format of each segment:
+    // 1. object type
+    protected string mapCfgString = "";
+
+    public override GameObject CreateInstanceInEditor(GameObject parent, Vector3 pos, ref Defines.MAP_CFG_ITEM[,] map, int width, int height, int x, int y)
+    {
+        return null;
+    }
+
+    public override bool PostCreateInstanceInGame(GameObject go, string objDataParam)
+    {
+        return true;
+    }
+
+    public override bool ExportToBinFile(GameObject go, ref BinaryWriter bw)
+    {
+        return true;
+    }
+
+    public override bool ExportToJsonFile(GameObject go, ref JsonWriter writer)
+    {
+        return true;
+    }
+
+    public override Object LoadFromBinFile(ref BinaryReader br)
+    {
+        return null;
+    }
+
+    public override bool SetDataToGameObjectComponent(ref GameObject go, Object data)
+    {
+        return true;
+    }
+
+    public override string GetMapCfgString()
+    {
+        return mapCfgString;
+    }
+}

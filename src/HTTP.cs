@@ -1,0 +1,115 @@
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+public static class HTTP {
+    public static async Task<string> Get(string url) {
+        HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+        request.Method = "GET";
+        request.Timeout = 5000;
+        request.ContentType = "text/html;charset=UTF-8";
+        request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+        HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
+        string resStr;
+        using(StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("UTF-8"))) {
+            resStr = reader.ReadToEnd();
+        }
+
+        return resStr;
+    }
+
+    public static async Task<string> Post(string url, string postData) {
+        HttpWebRequest hwRq = WebRequest.Create(url) as HttpWebRequest;
+        hwRq.KeepAlive = false;
+        hwRq.Timeout = 5000;
+        hwRq.Method = "POST";
+        hwRq.ContentType = "application/x-www-form-urlencoded";
+        byte[] array = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = array.Length;
+        using(Stream stream = await hwRq.GetRequestStreamAsync()) {
+            stream.Write(array, 0, array.Length);
+            stream.Close();
+        }
+
+        HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
+        string text = responses.ContentEncoding;
+        if(text == null || text.Length < 1) {
+            text = "UTF-8";
+        }
+        string resStr;
+        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+            resStr = streamReader.ReadToEnd();
+        }
+
+        return resStr;
+    }
+
+    public static string GetSync(string url) {
+        HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+        request.Method = "GET";
+        request.Timeout = 5000;
+        request.ContentType = "text/html;charset=UTF-8";
+        request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+        HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+        string resStr;
+        using(StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("UTF-8"))) {
+            resStr = reader.ReadToEnd();
+        }
+
+        return resStr;
+    }
+
+    public static string PostSync(string url, string postData) {
+        HttpWebRequest hwRq = WebRequest.Create(url) as HttpWebRequest;
+        hwRq.KeepAlive = false;
+        hwRq.Timeout = 5000;
+        hwRq.Method = "POST";
+        hwRq.ContentType = "application/x-www-form-urlencoded";
+        byte[] array = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = array.Length;
+        using(Stream stream = hwRq.GetRequestStream()) {
+            stream.Write(array, 0, array.Length);
+            stream.Close();
+        }
+
+        HttpWebResponse responses = hwRq.GetResponse() as HttpWebResponse;
+        string text = responses.ContentEncoding;
+        if(text == null || text.Length < 1) {
+            text = "UTF-8";
+        }
+        string resStr;
+        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+            resStr = streamReader.ReadToEnd();
+        }
+
+        return resStr;
+    }
+
+    public static async Task<string> PostSyncRq(string url, string postData) {
+        HttpWebRequest hwRq = WebRequest.Create(url) as HttpWebRequest;
+        hwRq.KeepAlive = false;
+        hwRq.Timeout = 5000;
+        hwRq.Method = "POST";
+        hwRq.ContentType = "application/x-www-form-urlencoded";
+        byte[] array = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = array.Length;
+        using(Stream stream = hwRq.GetRequestStream()) {
+            stream.Write(array, 0, array.Length);
+            stream.Close();
+        }
+
+        HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
+        string text = responses.ContentEncoding;
+        if(text == null || text.Length < 1) {
+            text = "UTF-8";
+        }
+        string resStr;
+        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+            resStr = streamReader.ReadToEnd();
+        }
+
+        return resStr;
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using LitJson;
+
+public class ObjData : MonoBehaviour {
+    public string PrefabName;
+    public string param;
+}
