@@ -1,4 +1,3 @@
-using WonderAdPlayer;
 
 public class ADResult
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class BMSCtrler
 {
-    const string baseUrl = "https://game.analytics.example";
+    static string baseUrl => Environment.GetEnvironmentVariable("BMS_BASE_URL") ?? "https://game.analytics.example";
     const string baseUrl_debug = "https://t3game.analytics.example";
     const string USER_BEHAVIOR_LOG = "/statistics/user_behavior_log";
     const string SAVE_OP_DATA = "/common/user_op/save_op_data";

@@ -1,4 +1,4 @@
-using WonderAdPlayer;
+using static WonderAdPlayer;
 using System;
 using UnityEngine;
 

@@ -7,6 +7,7 @@ using UnityEngine;
 
 public class CannonBulletControl : MonoBehaviour
 {
+    public enum DIRECTION { DOWN, LEFT, UP, RIGHT }
     public int fireDirection;
 
     public float speed;

@@ -188,6 +188,7 @@ public class Defines
 
     public enum GAME_OBJ_TYPE
     {
+        GOT_NUL = -1,
         GOT_BACKGROUND = 0,
         GOT_NORMAL_WALL = 1,
         GOT_NORMAL_FLOOR = 2,
@@ -234,6 +235,7 @@ public class Defines
         GOT_DYNAMIC_THORN_WALL = 101,
         GOT_OCCUPIED = 255,
     }
+    public enum DIRECTION { X, Z } // an elevator's movingDirection: 0 moves along x, 1 along z
 
     public static int IPHONE_X_Y_OFFSET = 95;
 

@@ -1,6 +1,3 @@
-using ACTool;
-using ACTool.Variable;
-using DP;
 using UnityEngine;
 
 public class DragonHouseControl : MonoBehaviour {

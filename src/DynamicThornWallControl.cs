@@ -1,4 +1,3 @@
-using ACTool;
 using System.Collections.Generic;
 using UnityEngine;
 

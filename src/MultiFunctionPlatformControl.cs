@@ -72,7 +72,7 @@ public class MultiFunctionPlatformControl : MonoBehaviour
         foreach (var cc in ccs)
         {
             cc.fireDirection++;
-            if (cc.fireDirection > (int)(CannonControl.DIRECTION.RIGHT))
+            if (cc.fireDirection > (int)(CannonBulletControl.DIRECTION.RIGHT))
             {
                 cc.fireDirection = 0;
             }

@@ -20,6 +20,7 @@ public class ShopManager
     public enum UNLOCK_CONDITION
     {
         DEFAULT = 0, // default
+        NONE = 0, // no condition, same as DEFAULT: the default skin is listed with the coin skins
         COIN_QUANTITY = 1, // coin quantity, spend {} coins
         COMPLETED_LEVEL = 2, // Complete the designated level, √
         LOGIN_DAYS = 3, // Continuous login for a few days  √

@@ -1,0 +1,31 @@
+/*
+ * Slides a horizontal strip (content) inside its parent, as a horizontal scroll bar does:
+ * SetValue(0) shows the strip's left end, 1 its right end, 0.5 the middle. The shop uses it to
+ * show the coin, chest or road-dot skins (0, 0.5, 1).
+ */
+using UnityEngine;
+
+public class SliderControl : MonoBehaviour {
+    [SerializeField]
+    private RectTransform content;
+
+    public void SetValue(float value) {
+        if (value < 0f) {
+            value = 0f;
+        } else if (value > 1f) {
+            value = 1f;
+        }
+        if (content == null) {
+            return;
+        }
+        RectTransform viewport = content.parent as RectTransform;
+        float viewWidth = viewport != null ? viewport.rect.width : 0f;
+        float range = content.rect.width - viewWidth;
+        if (range < 0f) {
+            range = 0f;
+        }
+        Vector2 pos = content.anchoredPosition;
+        pos.x = -value * range;
+        content.anchoredPosition = pos;
+    }
+}
