@@ -123,7 +123,7 @@ public class CSJCtrler : IADCtrler, IADPlayer
             cb.name = "unionSdkCallback";
             GameObject.DontDestroyOnLoad(cb);
         }
-        cb.AddComponent<UnionSdkAdCallback>();
+        if (cb.GetComponent<UnionSdkAdCallback>() == null) cb.AddComponent<UnionSdkAdCallback>();
         _ajc = new AndroidJavaObject("com.wonder.unionsdk.UnionSdkUtils");
         if (showSplash) ShowSplash();
     }

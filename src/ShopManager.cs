@@ -283,6 +283,7 @@ public class ShopManager
         }
 
         Data_Game.instance.curUsedPlayerId = id;
+        Data_Game.instance.curCoinAddition = GetCoinAddition(id);
         Data_Game.instance.SaveData();
 
         shopItems[id].status = SHOP_ITEM_STATUS.USED;

@@ -119,8 +119,6 @@ public class UI_StartPage : UIPageBase
         UI_HUD.instance.HideOptionButton();
         UI_HUD.instance.ShowKeysPanel();
 
-        // The in-scene line pauses the music for a moment (AudioManager).
-        AudioManager.instance.PlaySFX(AudioManager.SFX_TYPE.INSCENE1);
         PlayerControl.instance.StartGame();
         CameraFollow.instance.SetCameraPhase(CameraFollow.CAMERA_PHASE.IN_PLAY);
     }

@@ -21,7 +21,7 @@ public class WonderAdPlayer : IADPlayer
             callbackObj.name = "unionSdkCallback";
             GameObject.DontDestroyOnLoad(callbackObj);
         }
-        callbackObj.AddComponent<UnionSdkAdCallback>();
+        if (callbackObj.GetComponent<UnionSdkAdCallback>() == null) callbackObj.AddComponent<UnionSdkAdCallback>();
 
         _ajc = new AndroidJavaObject("com.wonder.unionsdk.UnionSdkUtils");
         if(showSplash)

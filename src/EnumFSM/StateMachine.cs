@@ -1,7 +1,6 @@
 /*
- * Runs the states of an enum-driven machine. States are registered under their enum value; a
- * change ends the current state and starts the new one, and Update forwards to the current
- * state. ChangeState asks the current state's CanSwitchTo first, ChangeStateForce does not.
+ * Runs the states of an enum-driven machine. A subclass registers its states under their enum
+ * value; a forced change ends the current state and starts the new one.
  */
 using System;
 using System.Collections.Generic;
@@ -12,31 +11,11 @@ namespace EnumFSM
     {
         protected Dictionary<TEnum, State<TEnum>> states = new Dictionary<TEnum, State<TEnum>>();
 
-        /// <summary>
-        /// The running state, or null before the first change or when its value has no state.
-        /// </summary>
-        public State<TEnum> curState { get; private set; }
+        // The running state, or null before the first change or when its value has no state.
+        protected State<TEnum> curState;
 
         public StateMachine()
         {
-        }
-
-        /// <summary>
-        /// Registers the state under its type, replacing one registered under the same value.
-        /// </summary>
-        public void AddState(State<TEnum> state)
-        {
-            states[state.type] = state;
-        }
-
-        public bool ChangeState(TEnum state)
-        {
-            if (curState != null && !curState.CanSwitchTo(state))
-            {
-                return false;
-            }
-            ChangeStateForce(state);
-            return true;
         }
 
         public void ChangeStateForce(TEnum state)
@@ -52,14 +31,6 @@ namespace EnumFSM
             if (next != null)
             {
                 next.OnStart();
-            }
-        }
-
-        public void Update()
-        {
-            if (curState != null)
-            {
-                curState.OnUpdate();
             }
         }
     }

@@ -25,6 +25,9 @@ public class BmsServer
     /// Base URL for BMS_BASE_URL, e.g. http://127.0.0.1:8089.
     public string BaseUrl { get; private set; }
 
+    /// The answer to every batch POST (a test may set one without "code":0 to see the game retry).
+    public string BatchAnswer { get; set; } = "{\"code\":0,\"msg\":\"ok\"}";
+
     /// The d_data part (a JSON array of events) of every batch received, in order.
     public List<string> Batches { get { lock (batches) return new List<string>(batches); } }
 
@@ -65,7 +68,7 @@ public class BmsServer
             string batch = at < 0 ? body : body.Substring(at + "d_data=".Length);
             lock (batches) { batches.Add(batch); bodies.Add(body); }
             Console.WriteLine("[BmsServer] batch " + rq.Url.AbsolutePath + ": " + batch);
-            answer = "{\"code\":0,\"msg\":\"ok\"}";
+            answer = BatchAnswer;
         }
         else if (rq.HttpMethod == "GET" && rq.Url.AbsolutePath.EndsWith("/common/config/info", StringComparison.Ordinal) && ConfigJson != null)
             answer = ConfigJson;

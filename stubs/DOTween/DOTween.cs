@@ -131,7 +131,7 @@ namespace DG.Tweening
             foreach (var (at, t) in items.ToArray())
                 if (pos >= at && !t.killed)
                 {
-                    float local = Math.Min(pos - at, t.duration);
+                    float local = pos >= duration ? t.duration : Math.Min(pos - at, t.duration); // (at + d) - at may round below d
                     if (!t.started || local != t.position || !t.complete) t.Goto(local);
                 }
         }
