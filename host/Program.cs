@@ -27,12 +27,14 @@ public static class Program
                 + ", stars " + LevelControl.instance.curRoadDotStarGrade);
         }
         Engine.Step(5f);
-        var completed = GameHost.Player != null && GameHost.Player.IsReachToEndPoint();
-        GameHost.Print(completed
-            ? "level completed: " + LevelControl.instance.curLevelRoadDots + " road dots collected, page LEVEL_COMPLETED "
-              + (GameHost.PageShown("NextLevelPage") ? "shown" : "not shown") + ", saved level " + (Data_Game.instance.Level + 1)
-              + " (display " + Data_Game.instance.GetCurDisplayLevel() + "), coins " + Data_Game.instance.Coins + ", road dots " + Data_Game.instance.RoadDots
-            : "level not completed: " + LevelControl.instance.curLevelRoadDots + "/" + LevelControl.instance.curLevelTotalRoadDots + " road dots");
+        var lc = LevelControl.instance; var dg = Data_Game.instance;
+        if (GameHost.Player != null && GameHost.Player.IsReachToEndPoint())
+            GameHost.Print("level completed: " + lc.curLevelRoadDots + "/" + lc.curLevelTotalRoadDots + " road dots, " + lc.curLevelCoins
+                + " coins; saved: next level " + dg.GetCurDisplayLevel() + ", coins " + dg.Coins + ", road dots " + dg.RoadDots
+                + "; level-complete page " + (GameHost.PageShown("NextLevelPage") ? "shown" : "not shown"));
+        else
+            GameHost.Print("level not completed: " + lc.curLevelRoadDots + "/" + lc.curLevelTotalRoadDots + " road dots");
+        Engine.ApplicationQuit();
     }
 }
 
@@ -45,17 +47,22 @@ public static class GameHost
     // Fresh engine, prefabs, scene 0, the game's start methods; returns when the level is built and the home page waits for the slide.
     public static void Boot(string prefsFile = null, int seed = 0)
     {
-        // A fresh start of the program: the game's singletons are unset, as in a new process.
-        foreach (var t in typeof(Data_Game).Assembly.GetTypes())
-            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if ((f.Name == "instance" || f.Name == "_instance") && !f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
-                    f.SetValue(null, null);
+        ForgetSingletons();
         Engine.Reset(prefsFile, seed);
         Prefabs.Register();
         Engine.RegisterScene0(Scene0.Build);
         Engine.LoadScene0();
         Engine.RunRuntimeInitializeMethods(typeof(Data_Game).Assembly);
         WaitBuilt();
+    }
+
+    // A fresh start of the program: the game's singletons are unset, as in a new process.
+    public static void ForgetSingletons()
+    {
+        foreach (var t in typeof(Data_Game).Assembly.GetTypes())
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if ((f.Name == "instance" || f.Name == "_instance") && !f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+                    f.SetValue(null, null);
     }
 
     // Steps until LevelCreator has built the level and the home page accepts the slide.

@@ -64,14 +64,13 @@ public class AnalyticsTests : GameTest
     public void PageAndButtonEventsReachTheServer()
     {
         GameHost.Boot(prefsFile);
-        Assert.True(GameHost.StartLevel());
-        Engine.ApplicationPause(true); // hiding the app sends what is cached
-        Assert.True(Until(() => string.Concat(server.Batches).Contains("\"act\":\"playGame_level_1\"")));
-        string all = string.Concat(server.Batches);
-        Assert.Contains("\"act\":\"page_into_home\"", all);
-        Assert.Contains("\"act\":\"button_startGame_click\"", all);
-        Assert.Contains("\"wds\":\"按钮_开始游戏_点击\"", all);
-        Assert.True(server.Batches.Count >= 2);
+        Assert.True(GameHost.StartLevel()); // home page shown and left, start button, in-game page: one batch of five (config.json)
+        Assert.True(Until(() => server.Batches.Count == 1));
+        string batch = server.Batches[0];
+        Assert.Equal(5, Events(batch));
+        Assert.Contains("\"act\":\"page_into_home\"", batch);
+        Assert.Contains("{\"act\":\"button_startGame_click\",\"wds\":\"按钮_开始游戏_点击\"", batch);
+        Assert.Contains("\"act\":\"playGame_level_1\"", batch);
     }
 
     [Fact]

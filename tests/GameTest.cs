@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityStub;
 using Xunit;
 
@@ -13,10 +12,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        foreach (var t in typeof(Data_Game).Assembly.GetTypes())
-            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if ((f.Name == "instance" || f.Name == "_instance") && !f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
-                    f.SetValue(null, null);
+        GameHost.ForgetSingletons();
         Engine.Reset(prefsFile);
     }
 

@@ -88,13 +88,14 @@ public class PageTests : GameTest
     {
         foreach (var (prefs, way) in new[] { ("KeysCount3=3", "chest"), ("Coins3=60", "skin"), ("Coins3=49", "select") })
         {
+            PlayerPrefs.DeleteAll();
             Boot(prefs, "HerosUnlockList3=4;");          // every dot skin got: the page opens in its normal mode
             UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.LEVEL_COMPLETED);
-            Assert.Equal(way != "chest", Shown(F<RectTransform>(Next, "normalPanelRT").gameObject));
+            Assert.True(way != "chest" == Shown(F<RectTransform>(Next, "normalPanelRT").gameObject), way);
             Engine.Step(1.6f);
             var box = F<Button>(Next, "openBoxButton");
-            Assert.Equal(way == "chest", Shown(box.gameObject));
-            Assert.Equal(way == "skin", Shown(F<GameObject>(UI_HeroUnlockPage.instance, "page")));
+            Assert.True(way == "chest" == Shown(box.gameObject), way);
+            Assert.True(way == "skin" == (F<GameObject>(UI_HeroUnlockPage.instance, "curShowHero") != null), way);   // Show puts the skin on view
             Assert.True(way == "select" == SelectShown, way);
             if (way == "chest")
             {

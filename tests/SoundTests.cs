@@ -20,12 +20,22 @@ public class SoundTests : GameTest
     string LastEffect => Field<AudioSource>("sfxAudioSource").lastPlayed?.name;
 
     [Fact]
-    public void StartingTheLevelPausesTheMusicForTheInSceneLine()
+    public void TheHomePageStartsTheMusicAndASwipePlaysTheMovingEffect()
     {
         GameHost.Boot(prefsFile);
         audio = AudioManager.instance;
-        Assert.True(Bgm.isPlaying); // the home page started it
+        Assert.True(Bgm.isPlaying);
         Assert.True(GameHost.StartLevel());
+        Assert.True(GameHost.Swipe("right"));
+        Assert.Equal("movingAudio", LastEffect);
+    }
+
+    [Fact]
+    public void TheInSceneLinePausesTheMusicThenResumesIt()
+    {
+        NewAudio();
+        audio.PlayBGM();
+        audio.PlaySFX(AudioManager.SFX_TYPE.INSCENE1);
         Assert.Equal("inSceneAudio1", LastEffect);
         Assert.False(Bgm.isPlaying);
         Engine.Step(1.5f);

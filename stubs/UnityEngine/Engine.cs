@@ -97,7 +97,8 @@ namespace UnityStub
         }
 
         // Unity's application messages, for tests: the app hidden or shown, and quitting.
-        internal static void ApplicationPause(bool paused) => Loop.Broadcast("OnApplicationPause", paused);
-        internal static void ApplicationQuit() => Loop.Broadcast("OnApplicationQuit");
+        // The app hidden or shown, and the app quitting, as the phone reports them.
+        public static void ApplicationPause(bool paused) => Loop.Broadcast("OnApplicationPause", paused);
+        public static void ApplicationQuit() => Loop.Broadcast("OnApplicationQuit");
     }
 }
