@@ -43,7 +43,7 @@ public static class Prefabs
         Child(ex, "explosion", typeof(ParticleSystem));
         for (int i = 0; i < 2; i++) Child(ex, "part" + i, typeof(Rigidbody)).GetComponent<Rigidbody>().isKinematic = true;
         Reg("traps/Explosion_block", ex);
-        var bullet = Make("CannonBullet", "Untagged", 0, new Vector3(0.3f, 0.3f, 0.3f), true, Kinematic, typeof(CannonBulletControl));
+        var bullet = Make("CannonBullet", "Untagged", 0, new Vector3(0.3f, 0.3f, 0.3f), true, Kinematic, typeof(CannonBulletControl)); Blanks(bullet);
         foreach (var (dir, fire) in new[] { ("down", 0), ("left", 1), ("up", 2), ("right", 3) })
         {
             var cn = Make("Cannon_" + dir, "CannonTower", Wall, One, false, None, typeof(CannonData), typeof(CannonControl), typeof(Animator));
@@ -63,7 +63,7 @@ public static class Prefabs
         attack.GetComponent<BoxCollider>().size = new Vector3(0.9f, 0.3f, 0.9f);
         attack.GetComponent<BoxCollider>().center = new Vector3(0, -0.3f, 0);
         Reg("enemies/FloorThorn", Fill(ft, "attackThorn", attack));
-        var dragon = Make("Dragon", "Untagged", 0, new Vector3(0.8f, 0.8f, 0.8f), true, Kinematic, typeof(DragonControl));
+        var dragon = Make("Dragon", "Untagged", 0, new Vector3(0.8f, 0.8f, 0.8f), true, Kinematic, typeof(DragonControl)); Blanks(dragon);
         Reg("enemies/DragonHouse", Fill(Make("DragonHouse", "DragonHouse", Wall, One, false, None, typeof(DragonData), typeof(DragonHouseControl)), "dragonPrefab", dragon));
         var mb = Make("MagicBox", "MagicBox", 0, Cell, false, None, typeof(MagicBoxData), typeof(MagicBoxControl));
         Reg("traps/MagicBox", Fill(Fill(mb, "unrealFX", Child(mb, "unrealFX")), "realBox", Child(mb, "realBox")));

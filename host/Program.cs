@@ -26,7 +26,17 @@ public static class Program
                 + "/" + LevelControl.instance.curLevelTotalRoadDots + ", coins " + LevelControl.instance.curLevelCoins
                 + ", stars " + LevelControl.instance.curRoadDotStarGrade);
         }
-        Engine.Step(5f);
+        // 5 s more, printing a death, the level-failed page and its restart as they come.
+        bool dead = false, failed = false; var creator = LevelCreator.instance;
+        for (int i = 0; i < 300; i++)
+        {
+            if (!dead && GameHost.Player != null && GameHost.Player.IsDead()) { dead = true; GameHost.Print("player killed at " + GameHost.Cell()); }
+            var rp = UI_RestartPage.instance;
+            if (!failed && rp != null && GameHost.Get<GameObject>(rp, "RestartPage").activeSelf)
+            { failed = true; GameHost.Print("level-failed page shown, restart in " + GameHost.Get<Text>(rp, "countDownText").text + " s"); }
+            if (LevelCreator.instance != creator) { creator = LevelCreator.instance; GameHost.Print("scene 0 reloaded: level " + Data_Game.instance.GetCurDisplayLevel() + " again"); }
+            Engine.Frame();
+        }
         var lc = LevelControl.instance; var dg = Data_Game.instance;
         if (GameHost.Player != null && GameHost.Player.IsReachToEndPoint())
             GameHost.Print("level completed: " + lc.curLevelRoadDots + "/" + lc.curLevelTotalRoadDots + " road dots, " + lc.curLevelCoins
@@ -34,6 +44,21 @@ public static class Program
                 + "; level-complete page " + (GameHost.PageShown("NextLevelPage") ? "shown" : "not shown"));
         else
             GameHost.Print("level not completed: " + lc.curLevelRoadDots + "/" + lc.curLevelTotalRoadDots + " road dots");
+        // The level-complete page goes on with its collect button (get-it when a dot skin is complete) to the level select page.
+        var next = UI_NextLevelPage.instance;
+        if (next != null && GameHost.PageShown("NextLevelPage"))
+        {
+            string button = null;
+            for (int i = 0; i < 300 && button == null; i++, Engine.Frame())       // its buttons come after its animations
+                button = new[] { "collectButton", "getItButton" }.FirstOrDefault(b => GameHost.Get<Button>(next, b).gameObject.activeSelf);
+            Engine.Step(0.5f);
+            if (button != null) GameHost.Press(GameHost.Get<Button>(next, button));
+            GameHost.Print("level-complete page: dot skin " + GameHost.Get<Text>(next, "progressText").text + ", "
+                + GameHost.Get<Text>(next, "rdCollectionPanelCurAddCoinsText").text + " coins, " + (button ?? "no button") + " pressed");
+            Engine.Step(2f);
+            GameHost.Print("coins " + dg.Coins + "; level-complete page " + (GameHost.PageShown("NextLevelPage") ? "shown" : "hidden")
+                + ", level select page " + (GameHost.PageShown("SelectLevelPage") ? "shown" : "not shown"));
+        }
         Engine.ApplicationQuit();
     }
 }
@@ -43,6 +68,8 @@ public static class GameHost
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     public static void Print(string line) => Console.WriteLine("[host] " + line);
+    // A tap on a button (its listeners run when it is active and interactable).
+    public static bool Press(Button b) => (bool)typeof(Button).GetMethod("Press", Any).Invoke(b, null);
 
     // Fresh engine, prefabs, scene 0, the game's start methods; returns when the level is built and the home page waits for the slide.
     public static void Boot(string prefsFile = null, int seed = 0)
@@ -56,9 +83,10 @@ public static class GameHost
         WaitBuilt();
     }
 
-    // A fresh start of the program: the game's singletons are unset, as in a new process.
+    // A fresh start of the program: the game's singletons are unset and its first-load flag set, as in a new process.
     public static void ForgetSingletons()
     {
+        GlobalUnloadData.firstLoadScene = true;
         foreach (var t in typeof(Data_Game).Assembly.GetTypes())
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if ((f.Name == "instance" || f.Name == "_instance") && !f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)

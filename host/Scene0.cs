@@ -31,10 +31,10 @@ public static class Scene0
         Obj("fake_CoinIcon"); Obj("fake_KeysPanel"); Obj("IngamePage");
         foreach (var n in new[] { "RoadDotStarBar", "Coin_Image", "CoinBar" }) Obj(n).AddComponent<Image>();
 
-        Add<UI_HUD>(Obj("HUD"));
+        var hud = Add<UI_HUD>(Obj("HUD"));
         Add<UI_StartPage>(Obj("HOME"));
         Add<UI_InGamePage>(Obj("IN_GAME"));
-        Add<UI_NextLevelPage>(Obj("LEVEL_COMPLETED"));
+        var next = Add<UI_NextLevelPage>(Obj("LEVEL_COMPLETED"));
         Add<UI_RestartPage>(Obj("LEVEL_FAILED"));
         var shop = Add<UI_NewShopPage>(Obj("SHOP"));
         Kids(GameHost.Get<Button>(shop, "itemPrefab").gameObject, "SkinImage", "MaskImage", "CurUsingMarkImage", "LockedMarkImage");
@@ -55,6 +55,9 @@ public static class Scene0
         Adopt(item);                                                  // its parts travel with each copy
         item.gameObject.SetActive(false);
         GameHost.Set(select, "chapterItemPrefab", item);
+        // Panels the scene keeps hidden until their scripts show them.
+        foreach (var (c, f) in new (Component, string)[] { (hud, "OptionsPanel"), (next, "NextLevelPage"), (chest, "page"), (hero, "page") })
+            GameHost.Get<GameObject>(c, f).SetActive(false);
     }
 
     static GameObject Obj(string name, string tag = null)

@@ -67,7 +67,7 @@ public class FollowingDogControl : MonoBehaviour
         if (moving)
         {
             SetFaceDirection(curTowardsDirection);
-            myTransform.Translate(curTowardsDirection * movingSpeed * Time.fixedDeltaTime);
+            myTransform.Translate(curTowardsDirection * movingSpeed * Time.fixedDeltaTime, Space.World);
         }
     }
 
@@ -122,7 +122,7 @@ public class FollowingDogControl : MonoBehaviour
                         Debug.Log("!!!!!!!!!! Following dog! FOUND NO TARGET!!!!!");
                     }
 
-                    myTransform.Translate(curTowardsDirection * movingSpeed * Time.fixedDeltaTime);
+                    myTransform.Translate(curTowardsDirection * movingSpeed * Time.fixedDeltaTime, Space.World);
                     moving = true;
                 }
             }

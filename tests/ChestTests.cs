@@ -72,8 +72,9 @@ public class ChestTests : GameTest
         GameHost.Boot(prefsFile);
         UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.LEVEL_COMPLETED);
         Engine.Step(1f);
-        PageTests.Press(F<Button>(UI_NextLevelPage.instance, "openBoxButton"));
         var chest = UI_TreasureChestPage.instance;
+        Assert.False(Shown(chest, "page"));
+        PageTests.Press(F<Button>(UI_NextLevelPage.instance, "openBoxButton"));
         Assert.True(Shown(chest, "page"));
         return chest;
     }

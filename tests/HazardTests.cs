@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStub;
@@ -69,6 +70,34 @@ public class HazardTests : GameTest
         Level3.Swipes("up");                                                 // the hidden thorn lets it pass, the spikes do not
         Assert.True(pc.IsDead());
         Assert.InRange(pc.transform.position.z, 6f, 7.5f);
+    }
+
+    [Fact]
+    public void Cannon_FiresOnItsCoolDownOnlyInPlay_BulletEndsAtTheFirstWall()
+    {
+        PlayerPrefs.SetInt("Level3", 2);
+        GameHost.Boot(prefsFile);
+        Func<int> bullets = () => Engine.SceneObjects.Count(g => g.GetComponent<CannonBulletControl>() && g.transform.position.z == 16);
+        Engine.Step(3);
+        Assert.Equal(0, bullets());                              // the cannon at (5, 16) holds fire before the level starts
+        GameHost.StartLevel();
+        Engine.Step(1.6f);
+        Assert.Equal(0, bullets());
+        Assert.True(Level3.Until(() => bullets() == 1, 0.4f));   // its cool-down is 2 s
+        Assert.True(Level3.Until(() => bullets() == 0, 1.2f));   // gone at the umbrella or the dragon house
+    }
+
+    [Fact]
+    public void Umbrella_GrowsAfterItsCoolDown_AndFoldsBack()
+    {
+        PlayerPrefs.SetInt("Level3", 2);
+        GameHost.Boot(prefsFile);
+        var weapon = GameObject.Find("Umbrella_1").transform.Find("weapon");   // min 0.5, max 1; cool-down 2 s, up 1 s, down 0.3 s
+        Assert.True(Level3.Until(() => weapon.localScale.x > 0.5f, 2.1f));
+        Assert.True(Level3.Until(() => weapon.localScale.x == 1, 1.05f));
+        Assert.True(Level3.Until(() => weapon.localScale.x == 0.5f, 0.35f));
+        Engine.Step(1.9f);
+        Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), weapon.localScale);
     }
 
     [Fact]

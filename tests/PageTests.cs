@@ -38,6 +38,7 @@ public class PageTests : GameTest
     public void LevelCompletePageShowsDotProgressAndCollectLeadsToLevelSelect()
     {
         Boot("Coins3=5");
+        Assert.False(NextShown);
         PlayLevel1();
         var lc = LevelControl.instance;
         int dots = lc.curLevelRoadDots, coins = lc.curLevelCoins, extra = 15;   // level_rewards: display level 1 gives 15
@@ -95,7 +96,7 @@ public class PageTests : GameTest
             Engine.Step(1.6f);
             var box = F<Button>(Next, "openBoxButton");
             Assert.True(way == "chest" == Shown(box.gameObject), way);
-            Assert.True(way == "skin" == (F<GameObject>(UI_HeroUnlockPage.instance, "curShowHero") != null), way);   // Show puts the skin on view
+            Assert.True(way == "skin" == Shown(F<GameObject>(UI_HeroUnlockPage.instance, "page")), way);
             Assert.True(way == "select" == SelectShown, way);
             if (way == "chest")
             {

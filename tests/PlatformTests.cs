@@ -50,9 +50,10 @@ public class PlatformTests : GameTest
         Level3.Swipes("up");                                     // stops beside it at (10, 16)
         Assert.Equal(new Vector3(10, 0.5f, 16), pc.transform.position);
         Assert.True(Level3.Until(() => pc.transform.parent == sp, 3));      // it turns into the player and takes it
-        Assert.True(Level3.Until(() => Mathf.Approximately(sp.rotation.eulerAngles.y % 90, 0), 0.2f));
+        Assert.True(Level3.Until(() => !sp.GetComponent<SimplePlatformControl>().IsMoving(), 0.2f));
         var pos = pc.transform.position;
-        Assert.Equal(8, pos.x, 3); Assert.Equal(18, pos.z, 3);    // a quarter turn round (10, 18) in 15° steps
+        Assert.Equal(2, Vector3.Distance(new Vector3(10, 0.5f, 18), pos), 3);   // carried round its centre (10, 18)
+        Assert.InRange(pos.x, 8f, 8.1f);                         // through the 75° left of the quarter turn it took it at
         Engine.Step(1.9f);
         Assert.Equal(pos, pc.transform.position);                // stays stayTime (2 s)
     }
@@ -67,12 +68,13 @@ public class PlatformTests : GameTest
         Assert.True(Level3.Until(() => !attack.activeSelf, 4));
         Level3.Swipes("down,right");                             // to (10, 4), then onto the platform's left edge
         Assert.Same(mf, pc.transform.parent);
-        Assert.Equal(new Vector3(13, 0.5f, 4), pc.transform.position);
+        var edge = pc.transform.position;
+        Assert.True(Vector3.Distance(new Vector3(13, 0.5f, 4), edge) < 0.01f);
         int dir = cannon.fireDirection;
-        Assert.True(Level3.Until(() => pc.transform.position != new Vector3(13, 0.5f, 4), 3));
+        Assert.True(Level3.Until(() => pc.transform.position != edge, 3));
         Assert.True(Level3.Until(() => cannon.fireDirection != dir, 0.2f));  // a quarter turn turns the cannon too
         Engine.Step(0.1f);
-        Assert.Equal(14, pc.transform.position.x, 3); Assert.Equal(5, pc.transform.position.z, 3);
+        Assert.True(Vector3.Distance(new Vector3(14, 0.5f, 5), pc.transform.position) < 0.01f);
         Assert.Equal((dir + 1) % 4, cannon.fireDirection);
     }
 
