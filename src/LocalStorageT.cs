@@ -43,7 +43,7 @@ public abstract class LocalStorageT<T>
     /// </summary>
     public void Clear()
     {
-        Save( _defaultValue );
+        Reset();
     }
 
     protected abstract T Load();
