@@ -1,5 +1,5 @@
 // The start: the prefabs the shipped level files name, as plain GameObjects with the tag, layer, collider and game components
-// a prefab of that name carries (see notes on prefabs: Resources path "Prefabs/<path in the level file>").
+// a prefab of that name carries.
 using System;
 using System.Reflection;
 using UnityEngine;

@@ -31,10 +31,6 @@ public class BmsServer
     /// The d_data part (a JSON array of events) of every batch received, in order.
     public List<string> Batches { get { lock (batches) return new List<string>(batches); } }
 
-    /// The full bodies of the batches received, in order.
-    public List<string> Bodies { get { lock (batches) return new List<string>(bodies); } }
-    readonly List<string> bodies = new List<string>();
-
     public void Start(int port = DefaultPort)
     {
         BaseUrl = "http://127.0.0.1:" + port;
@@ -66,7 +62,7 @@ public class BmsServer
             using (var reader = new StreamReader(rq.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
             int at = body.IndexOf("d_data=", StringComparison.Ordinal);
             string batch = at < 0 ? body : body.Substring(at + "d_data=".Length);
-            lock (batches) { batches.Add(batch); bodies.Add(body); }
+            lock (batches) batches.Add(batch);
             Console.WriteLine("[BmsServer] batch " + rq.Url.AbsolutePath + ": " + batch);
             answer = BatchAnswer;
         }

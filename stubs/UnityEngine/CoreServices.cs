@@ -9,7 +9,7 @@ using System.Text.Json;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
     public struct Scene
     {
         public int buildIndex { get; internal set; }
@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         byte[] data;
         string textField;
-        internal TextAsset() : this(new byte[0], "") { }
         internal TextAsset(byte[] bytes, string text) { data = bytes; textField = text; }
         public string text => textField ??= Encoding.UTF8.GetString(data);
         public byte[] bytes => data;
@@ -104,7 +103,8 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("[Error] " + message);
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    // Unity's values; only the members the scripts name.
+    public enum TouchPhase { Moved = 1, Ended = 3 }
     public struct Touch
     {
         public TouchPhase phase { get; set; }
@@ -130,14 +130,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        internal readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        internal readonly string menu;
-        public AddComponentMenu(string menuName) { menu = menuName; }
+        public AddComponentMenu(string menuName) { }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }

@@ -96,7 +96,6 @@ namespace UnityStub
             return o;
         }
 
-        // Unity's application messages, for tests: the app hidden or shown, and quitting.
         // The app hidden or shown, and the app quitting, as the phone reports them.
         public static void ApplicationPause(bool paused) => Loop.Broadcast("OnApplicationPause", paused);
         public static void ApplicationQuit() => Loop.Broadcast("OnApplicationQuit");

@@ -11,17 +11,10 @@ namespace UnityEngine
         int queue = 2000;
 
         internal Material() { name = "Default-Material"; }
-        internal Material(Material source)
-        {
-            name = source.name;
-            queue = source.queue;
-            foreach (var p in source.floats) floats[p.Key] = p.Value;
-        }
 
         public int renderQueue { get => queue; set => queue = value; }
         public void SetFloat(string name, float value) => floats[name] = value;
         internal float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        internal bool HasFloat(string name) => floats.ContainsKey(name);
     }
 
     public class Renderer : Component
@@ -40,19 +33,6 @@ namespace UnityEngine
             get => (Material[])mats.Clone();
             set => mats = value == null ? new Material[0] : (Material[])value.Clone();
         }
-
-        // Unity's renderer.material: the first material, made this renderer's own copy on first use.
-        bool ownMaterial;
-        internal Material material
-        {
-            get
-            {
-                if (mats.Length == 0) return null;
-                if (!ownMaterial && mats[0] != null) { mats[0] = new Material(mats[0]) { name = mats[0].name + " (Instance)" }; ownMaterial = true; }
-                return mats[0];
-            }
-            set { sharedMaterial = value; ownMaterial = true; }
-        }
     }
 
     public class Camera : Behaviour
@@ -67,7 +47,6 @@ namespace UnityEngine
         public float orthographicSize { get => size; set => size = value; }
         public float aspect => Screen.height == 0 ? 1f : (float)Screen.width / Screen.height;
         public float nearClipPlane { get => near; set => near = value; }
-        internal bool orthographic = true;
 
         // Orthographic: the screen's centre is the camera's position; z is the distance along the camera's forward.
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -122,20 +101,12 @@ namespace UnityEngine
     {
         float animSpeed = 1f;
         internal string state = "";
-        internal int stateLayer;
-        internal float stateTime;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public float speed { get => animSpeed; set => animSpeed = value; }
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            state = stateName;
-            stateLayer = layer;
-            stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
-        }
+        public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
         public void SetBool(string name, bool value) => bools[name] = value;
-        internal bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
     }
 
     public class ParticleSystem : Component

@@ -17,8 +17,6 @@ namespace UnityEngine
             type = Find(className) ?? throw new Exception("java.lang.ClassNotFoundException: " + className);
         }
 
-        internal Type ClassType => type;
-
         static Type Find(string className)
         {
             var own = typeof(AndroidJavaObject).Assembly;

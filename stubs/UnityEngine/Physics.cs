@@ -116,19 +116,14 @@ namespace UnityEngine
         public Collider collider => hitCollider;
         public float distance => hitDistance;
         public Transform transform => hitCollider != null ? hitCollider.transform : null;
-        internal Rigidbody rigidbody => hitCollider != null ? hitCollider.attachedRigidbody : null;
     }
 
     public struct ContactPoint
     {
-        internal Vector3 contactPoint, contactNormal;
-        internal Collider thisColliderField, otherColliderField;
+        internal Vector3 contactNormal;
 
         // Points from the other collider towards the one that receives the message.
         public Vector3 normal => contactNormal;
-        internal Vector3 point => contactPoint;
-        internal Collider thisCollider => thisColliderField;
-        internal Collider otherCollider => otherColliderField;
     }
 
     // What the receiving object touched: the other collider, its body's object (or the collider's own) and the contact.
@@ -278,11 +273,10 @@ namespace UnityEngine
             }
             var n = Vector3.zero;
             n[axis] = (smin[axis] + smax[axis]) >= (omin[axis] + omax[axis]) ? 1 : -1;
-            Vector3 point = (Vector3.Max(smin, omin) + Vector3.Min(smax, omax)) * 0.5f;
             return new Collision
             {
                 other = other,
-                points = new[] { new ContactPoint { contactPoint = point, contactNormal = n, thisColliderField = self, otherColliderField = other } },
+                points = new[] { new ContactPoint { contactNormal = n } },
             };
         }
 

@@ -15,9 +15,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { if (call != null) calls.Add(call); }
-        internal void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
-        internal int listenerCount => calls.Count;
         internal void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
@@ -25,9 +23,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { if (call != null) calls.Add(call); }
-        internal void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
-        internal int listenerCount => calls.Count;
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
@@ -69,10 +65,8 @@ namespace UnityEngine.UI
         internal VertexHelper() { }
 
         public int currentVertCount => verts.Count;
-        internal int currentIndexCount => indices.Count;
         internal void AddVert(UIVertex v) => verts.Add(v);
         internal void AddTriangle(int a, int b, int c) { indices.Add(a); indices.Add(b); indices.Add(c); }
-        internal void Clear() { verts.Clear(); indices.Clear(); }
         internal List<UIVertex> Vertices => new List<UIVertex>(verts);
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = verts[i];
@@ -152,11 +146,10 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         bool canInteract = true;
-        Image target;
 
         public bool interactable { get => canInteract; set => canInteract = value; }
         // The target image (as the editor sets it when the component is added: the object's own Image).
-        public Image image { get => target != null ? target : GetComponent<Image>(); internal set => target = value; }
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable

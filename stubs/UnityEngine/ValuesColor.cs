@@ -16,8 +16,6 @@ namespace UnityEngine
         internal Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white => new Color(1, 1, 1, 1);
-        internal static Color black => new Color(0, 0, 0, 1);
-        internal static Color clear => new Color(0, 0, 0, 0);
 
         internal static Color Lerp(Color x, Color y, float t)
         {
@@ -38,7 +36,6 @@ namespace UnityEngine
 
         public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
         static byte B(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255f);
-        internal Color ToColor() => new Color(r / 255f, g / 255f, b / 255f, a / 255f);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,28 +10,20 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        internal const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan(float f) => (float)Math.Atan(f);
-        internal static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        internal static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         // Halves go to the even number, as in Unity.
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-        internal static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         internal static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        internal static float Min(float a, float b) => a < b ? a : b;
-        internal static float Max(float a, float b) => a > b ? a : b;
-        internal static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
     }
 
     public static class Random
@@ -55,8 +46,6 @@ namespace UnityEngine
             if (maxExclusive <= minInclusive) return minInclusive;
             return rng.Next(minInclusive, maxExclusive);
         }
-
-        internal static float value => Range(0f, 1f);
     }
 
     public struct Rect
@@ -72,7 +61,6 @@ namespace UnityEngine
         internal float yMin => y;
         internal float xMax => x + w;
         internal float yMax => y + h;
-        internal Vector2 center => new Vector2(x + w / 2, y + h / 2);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, w, h);
     }
@@ -94,6 +82,5 @@ namespace UnityEngine
 
         // -1 for a name no layer has.
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out var l) ? l : -1;
-        internal static string LayerToName(int layer) => layers.FirstOrDefault(p => p.Value == layer).Key ?? "";
     }
 }

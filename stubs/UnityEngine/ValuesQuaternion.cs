@@ -21,7 +21,6 @@ namespace UnityEngine
             var qz = new Quaternion(0, 0, (float)Math.Sin(hz), (float)Math.Cos(hz));
             return Mul(Mul(qy, qx), qz);
         }
-        internal static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
         // Angles in [0, 360) such that Euler(eulerAngles) gives this rotation back.
         public Vector3 eulerAngles
@@ -95,13 +94,6 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        internal static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 a = axis.normalized;
-            double h = angle * Math.PI / 360;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
-        }
         internal static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
@@ -112,13 +104,6 @@ namespace UnityEngine
             float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return n < 1e-6f ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
-        internal static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        internal static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2 * 180 / Math.PI);
-        }
-        internal static bool Same(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
 
         // Composition a then b applied to a vector as a * (b * v). (Unity's operator *; internal, as the scripts never compose.)
         internal static Quaternion Mul(Quaternion a, Quaternion b) => new Quaternion(
