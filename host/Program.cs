@@ -60,6 +60,7 @@ public static class Program
                 + ", level select page " + (GameHost.PageShown("SelectLevelPage") ? "shown" : "not shown"));
         }
         Engine.ApplicationQuit();
+        for (int i = 0; i < 60; i++) { Engine.Frame(); System.Threading.Thread.Sleep(16); }   // a second more: the game's quit batch goes out
     }
 }
 
@@ -172,9 +173,6 @@ public static class GameHost
         var p = pc.transform.position;
         return "(" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.z) + ")";
     }
-
-    // The scene object (made by scene 0's builder) that carries a T, e.g. Page<UI_NextLevelPage>().
-    public static T Page<T>() where T : Component => Scene0.Objects.Select(g => g != null ? g.GetComponent<T>() : null).FirstOrDefault(c => c != null);
 
     // Whether a scene object of that name exists and is active.
     public static bool PageShown(string name)

@@ -8,12 +8,8 @@ using UnityStub;
 
 public static class Scene0
 {
-    // Every root object the builder made in the current scene (GameHost.Page looks here).
-    public static readonly List<GameObject> Objects = new List<GameObject>();
-
     public static void Build()
     {
-        Objects.Clear();
         var cam = Obj("Main Camera", "MainCamera");
         cam.AddComponent<Camera>().orthographicSize = 11f;
         cam.transform.position = new Vector3(0, 20, -10);
@@ -37,7 +33,9 @@ public static class Scene0
         var next = Add<UI_NextLevelPage>(Obj("LEVEL_COMPLETED"));
         Add<UI_RestartPage>(Obj("LEVEL_FAILED"));
         var shop = Add<UI_NewShopPage>(Obj("SHOP"));
-        Kids(GameHost.Get<Button>(shop, "itemPrefab").gameObject, "SkinImage", "MaskImage", "CurUsingMarkImage", "LockedMarkImage");
+        var itemPrefab = GameHost.Get<Button>(shop, "itemPrefab").gameObject;
+        Kids(itemPrefab, "SkinImage");
+        foreach (var mark in Kids(itemPrefab, "MaskImage", "CurUsingMarkImage", "LockedMarkImage")) mark.SetActive(false);   // a prefab holds them hidden
         Kids(GameHost.Get<Button>(shop, "lockButton").gameObject, "EnableImage", "DisableImage", "CoinText");
         var chest = Add<UI_TreasureChestPage>(Obj("CHEST_BOX"));
         GameHost.Get<GameObject>(chest, "page").AddComponent<UI_FadeInFadeOut>();
@@ -64,7 +62,6 @@ public static class Scene0
     {
         var g = new GameObject(name);
         if (tag != null) g.tag = tag;
-        Objects.Add(g);
         return g;
     }
 

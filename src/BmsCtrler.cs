@@ -111,6 +111,7 @@ public class BMSCtrler
 
     void OnUIPageEvent(object sender, UIPageMgr.UIPageEventArgs e)
     {
+        if (e._event != UIPageMgr.PAGE_EVENT.ENTER) return;
         switch(e._type){
             case UIPageMgr.PAGE_TYPE.HOME:
                 UbdaEvents.page.into.home.Send();

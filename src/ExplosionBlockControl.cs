@@ -46,7 +46,6 @@ public class ExplosionBlockControl : MonoBehaviour
             if(gotProduct)
             {
                 coinsCnt = CalcCoinCount();
-                LevelControl.instance.AddCoins(coinsCnt);
                 UI_InGamePage.instance.UpdatePowerProgress(PowerXControl.PROGRESS_TYPE.OPEN_BOX);
             }
 

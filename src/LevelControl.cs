@@ -192,7 +192,7 @@ public class LevelControl : MonoBehaviour
     {
         Data_Game.instance.AddKey(1);
         Data_Game.instance.SaveData();
-        TreasureChestManager.GetInstance().SetLevelKeyGot(Data_Game.instance.GetCurDisplayLevel());
+        TreasureChestManager.GetInstance().SetLevelKeyGot(curDisplayLevel);
         UI_HUD.instance.UpdateKey(true);
     }
 

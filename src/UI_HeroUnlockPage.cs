@@ -80,7 +80,7 @@ public class UI_HeroUnlockPage : UIPageBase
 
     private void VideoADSucceeded()
     {
-        LevelControl.instance.AddCoins(100);
+        Data_Game.instance.AddCoins(100);
         Data_Game.instance.SaveData();
         AudioManager.instance.PlaySFX(AudioManager.SFX_TYPE.OPENBOX_GOT_COINS);
     }

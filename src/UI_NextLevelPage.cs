@@ -517,6 +517,9 @@ public class UI_NextLevelPage : UIPageBase
     {
         normalPanelRT.gameObject.SetActive(true);
         roadDotCollectPanelRT.gameObject.SetActive(false);
+        ShowCoinsAnim();
+        Data_Game.instance.AddCoins(curCoins);
+        Data_Game.instance.SaveData();
 
         CheckNextPopUpItem(false);
     }

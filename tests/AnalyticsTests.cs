@@ -64,10 +64,11 @@ public class AnalyticsTests : GameTest
     public void PageAndButtonEventsReachTheServer()
     {
         GameHost.Boot(prefsFile);
-        Assert.True(GameHost.StartLevel()); // home page shown and left, start button, in-game page: one batch of five (config.json)
+        Assert.True(GameHost.StartLevel()); // home page shown and left, start button, in-game page
+        Engine.ApplicationQuit();           // fewer than a batch (config.json: 5) go out on quit
         Assert.True(Until(() => server.Batches.Count == 1));
         string batch = server.Batches[0];
-        Assert.Equal(5, Events(batch));
+        Assert.Equal(4, Events(batch));     // a page's exit is no visit
         Assert.Contains("\"act\":\"page_into_home\"", batch);
         Assert.Contains("{\"act\":\"button_startGame_click\",\"wds\":\"按钮_开始游戏_点击\"", batch);
         Assert.Contains("\"act\":\"playGame_level_1\"", batch);

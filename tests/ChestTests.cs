@@ -100,10 +100,11 @@ public class ChestTests : GameTest
             Assert.False(cells[i].enabled);
             var box = TreasureChestManager.GetInstance().GetBoxItem(i);
             if (box.type == OUT.COINS) { coins += box.param; continue; }
-            // The skin cell shows the new skin; closing the page still gives it.
+            // The skin cell shows the new skin; taking it plays the video, which gives 100 coins.
             Assert.True(Shown(hero, "page"));
             Assert.Equal(box.param, F<int>(hero, "curUnlockId"));
-            PageTests.Press(F<Button>(hero, "cancelUnlockButton"));
+            PageTests.Press(F<Button>(hero, "newItemUnlockPanelOkButton"));
+            coins += 100;
         }
         Assert.Equal(0, Data_Game.instance.GetCurKeyCount());
         Engine.Step(3f);

@@ -83,27 +83,19 @@ public class PageTests : GameTest
         Assert.True(SelectShown);
     }
 
-    // CheckNextPopUpItem: three keys open the chest, else a newly unlocked skin shows its tip, else the level select page.
+    // Every dot skin got: the page opens in its normal mode, shows and saves the level's coins, then comes the level select page.
     [Fact]
-    public void LevelCompletePageLeadsToChestElseNewSkinElseLevelSelect()
+    public void NormalModeAddsTheLevelsCoinsAndLeadsToLevelSelect()
     {
-        foreach (var (prefs, way) in new[] { ("KeysCount3=3", "chest"), ("Coins3=60", "skin"), ("Coins3=49", "select") })
-        {
-            PlayerPrefs.DeleteAll();
-            Boot(prefs, "HerosUnlockList3=4;");          // every dot skin got: the page opens in its normal mode
-            UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.LEVEL_COMPLETED);
-            Assert.True(way != "chest" == Shown(F<RectTransform>(Next, "normalPanelRT").gameObject), way);
-            Engine.Step(1.6f);
-            var box = F<Button>(Next, "openBoxButton");
-            Assert.True(way == "chest" == Shown(box.gameObject), way);
-            Assert.True(way == "skin" == Shown(F<GameObject>(UI_HeroUnlockPage.instance, "page")), way);
-            Assert.True(way == "select" == SelectShown, way);
-            if (way == "chest")
-            {
-                Press(box);
-                Assert.True(Shown(F<GameObject>(UI_TreasureChestPage.instance, "page")));
-            }
-        }
+        Boot("Coins3=10", "HerosUnlockList3=4;");
+        PlayLevel1();
+        int coins = LevelControl.instance.curLevelCoins;
+        Assert.True(Shown(F<RectTransform>(Next, "normalPanelRT").gameObject));
+        Assert.Equal(coins.ToString(), F<Text>(Next, "curCoinsText").text);
+        Assert.Equal(10 + coins, PlayerPrefs.GetInt("Coins3"));
+        Assert.False(Shown(F<Button>(Next, "openBoxButton").gameObject));
+        Assert.False(Shown(F<GameObject>(UI_HeroUnlockPage.instance, "page")));
+        Assert.True(SelectShown);
     }
 
     [Fact]

@@ -9,11 +9,12 @@ public class PlatformTests : GameTest
     public void Route_ExplosionBlockTeleportAndTrampolines_ReachTheEnd()
     {
         var pc = Level3.Start(prefsFile);
+        var block = GameObject.Find("ExplosionBlock_1").GetComponent<ExplosionBlockControl>();
         Level3.Swipes("left");                                   // over the big coin and the explosion block at (6, 10)
         Assert.Equal(new Vector3(4, 0.5f, 10), pc.transform.position);
-        Assert.InRange(LevelControl.instance.curLevelCoins, 3, 30);
         Assert.Equal(LevelControl.instance.curLevelRoadDots + PowerXControl.PROGRESS_TYPE.OPEN_BOX, LevelControl.instance.curLevelPowerPoint);
-        Engine.Step(1.5f);
+        Engine.Step(2.5f);                                       // the flying coins land
+        Assert.Equal(1 + GameHost.Get<int>(block, "coinsCnt"), LevelControl.instance.curLevelCoins);   // the big coin's and the block's roll, once
         Assert.Null(GameObject.Find("ExplosionBlock_1"));        // its parts go after partsDuration
         GameHost.Swipe("up");                                    // into the teleport at (4, 14)
         Assert.True(Level3.Until(() => pc.transform.position.x == 16, 1));

@@ -35,12 +35,12 @@ public class PlayTests : GameTest
         Assert.NotNull(GameObject.Find("dot_5_2"));
         Assert.Equal(1, LevelControl.instance.curLevelCoins);
         Assert.Equal(1, LevelControl.instance.curRoadDotStarGrade);        // 4/11 >= 0.3
-        var hud = GameHost.Page<UI_HUD>();
+        var hud = UI_HUD.instance;
         var stars = GameHost.Get<Image[]>(hud, "roadDotStars");
         Assert.Same(GameHost.Get<Sprite>(hud, "goldStarSprite"), stars[0].sprite);
         Assert.NotSame(stars[0].sprite, stars[1].sprite);
         Assert.Equal("1", GameHost.Get<Text>(hud, "coinsText").text);
-        Assert.Equal(0.04f, GameHost.Get<Image>(GameHost.Page<UI_InGamePage>(), "powerProgressBarImg").fillAmount, 4);
+        Assert.Equal(0.04f, GameHost.Get<Image>(UI_InGamePage.instance, "powerProgressBarImg").fillAmount, 4);
     }
 
     [Fact]
@@ -58,12 +58,12 @@ public class PlayTests : GameTest
     [Fact]
     public void AKeyFromAKeyBoxIsKept()
     {
-        Play("right", "up");
+        Play("right", "up", "left");                                       // the end is reached before the key lands
         Engine.Step(3f);                                                   // the key flies to the keys panel
         Assert.Equal(1, Data_Game.instance.GetCurKeyCount());
         Assert.Equal(1, PlayerPrefs.GetInt("KeysCount3", 0));
-        Assert.True(TreasureChestManager.GetInstance().IsLevelKeyGot(1));
-        Assert.True(GameHost.Get<GameObject[]>(GameHost.Page<UI_HUD>(), "unlockKeys")[0].activeSelf);
+        Assert.Equal("1;", PlayerPrefs.GetString("LevelAlreadyGotKeyList3", ""));   // filed under the level played
+        Assert.True(GameHost.Get<GameObject[]>(UI_HUD.instance, "unlockKeys")[0].activeSelf);
     }
 
     [Fact]
@@ -92,7 +92,7 @@ public class PlayTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("Level3", 0));                 // the next level
         Assert.Equal(11, PlayerPrefs.GetInt("RoadDots3", 0));
         Assert.True(GameHost.PageShown("NextLevelPage"));
-        Assert.Equal(1, GameHost.Get<int>(GameHost.Page<UI_NextLevelPage>(), "curCoins"));  // the level's coins, added on collect
+        Assert.Equal(1, GameHost.Get<int>(UI_NextLevelPage.instance, "curCoins"));  // the level's coins, added on collect
         Assert.DoesNotContain(UnionSdkUtils.Calls, c => c[0] == "showInterstitial");   // display level 1 is odd
     }
 

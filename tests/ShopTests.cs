@@ -71,6 +71,8 @@ public class ShopTests : GameTest
         Assert.Equal((2, 1, 1), (F<GameObject>(shop, "coinsContainer").transform.childCount, F<GameObject>(shop, "chestsContainer").transform.childCount, F<GameObject>(shop, "energyContainer").transform.childCount));
         Assert.True(Item(shop, "coinsContainer", 0).transform.Find("CurUsingMarkImage").gameObject.activeSelf);
         Assert.True(Item(shop, "chestsContainer", 0).transform.Find("LockedMarkImage").gameObject.activeSelf);
+        Assert.False(Item(shop, "coinsContainer", 0).transform.Find("LockedMarkImage").gameObject.activeSelf);
+        Assert.False(Item(shop, "coinsContainer", 1).transform.Find("CurUsingMarkImage").gameObject.activeSelf);
         Assert.True(F<Button>(shop, "usingButton").gameObject.activeSelf);
 
         PageTests.Press(Item(shop, "coinsContainer", 1));
@@ -107,5 +109,6 @@ public class ShopTests : GameTest
         Engine.Frame();
         Assert.Same(shop, UI_NewShopPage.instance);
         Assert.True(F<GameObject>(UI_HUD.instance, "HudPage").activeSelf);
+        Assert.True(GameHost.StartLevel());                        // the slide starts the level's player, not the shop's preview
     }
 }

@@ -20,14 +20,14 @@ public class StartTests : GameTest
         Assert.Equal(new Vector3(6, 0.5f, 1), At("endpoint"));           // level 2's file
         Assert.Equal(12, LevelControl.instance.curLevelTotalRoadDots);
         Assert.Equal(new Vector3(1, 0.5f, 1), GameHost.Player.transform.position);
-        var hud = GameHost.Page<UI_HUD>();
-        Assert.True(GameHost.Get<GameObject>(GameHost.Page<UI_StartPage>(), "StartPage").activeSelf);
+        var hud = UI_HUD.instance;
+        Assert.True(GameHost.Get<GameObject>(UI_StartPage.instance, "StartPage").activeSelf);
         Assert.True(GameHost.Get<GameObject>(hud, "HudPage").activeSelf);
         Assert.Equal("57", Text(hud, "coinsText"));
         Assert.Equal("2", Text(hud, "curLevel"));
         Assert.False(GameHost.Player.gameStarted);                      // waits for the home page's slide
         Assert.True(GameHost.StartLevel());
-        Assert.False(GameHost.Get<GameObject>(GameHost.Page<UI_StartPage>(), "StartPage").activeSelf);
+        Assert.False(GameHost.Get<GameObject>(UI_StartPage.instance, "StartPage").activeSelf);
     }
 
     [Fact]

@@ -38,8 +38,6 @@ namespace UnityEngine
     {
         readonly Queue<(SendOrPostCallback, object)> queue = new Queue<(SendOrPostCallback, object)>();
         public override void Post(SendOrPostCallback d, object state) { lock (queue) queue.Enqueue((d, state)); }
-        public override void Send(SendOrPostCallback d, object state) => d(state);
-        public override SynchronizationContext CreateCopy() => this;
         internal void Clear() { lock (queue) queue.Clear(); }
         internal void Drain()
         {
@@ -127,7 +125,8 @@ namespace UnityEngine
         {
             for (int round = 0; round < 10; round++)
             {
-                var due = behaviours.Where(m => m.live && !m.started).ToArray();
+                // A component whose Destroy takes effect at the end of this frame never gets Start.
+                var due = behaviours.Where(m => m.live && !m.started && !destroys.Exists(d => d.due <= time + 1e-9 && (d.obj == m || d.obj == m.go))).ToArray();
                 if (due.Length == 0) return;
                 foreach (var m in due) if (m.live && !m.started) { m.started = true; Message(m, "Start"); }
             }
