@@ -62,13 +62,13 @@ public static class CommonHelper {
 
     /// <summary>
     /// Vibrates the phone when vibration is on in the settings (the player stopping passes 0,
-    /// hitting an enemy 2). There is no phone here: the vibration is written to the log.
+    /// hitting an enemy 2).
     /// </summary>
     public static void VibrateDevice(int type = 0) {
-        if (Data_Game.instance == null || Data_Game.instance.VibrateOn == 0) {
+        if (Data_Game.instance.VibrateOn == 0) {
             return;
         }
-        Debug.Log("VibrateDevice: type=" + type);
+        Handheld.Vibrate();
     }
 
     /// <summary>
@@ -92,9 +92,6 @@ public static class CommonHelper {
     /// Finds a child of parent at any depth (inactive ones too) with the name, depth first, or null.
     /// </summary>
     public static GameObject FindObject(GameObject parent, string name) {
-        if (parent == null) {
-            return null;
-        }
         Transform t = parent.transform;
         for (int i = 0; i < t.childCount; i++) {
             Transform child = t.GetChild(i);

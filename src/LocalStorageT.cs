@@ -2,6 +2,8 @@
  * One value kept in PlayerPrefs under its name, so it survives a restart. PlayerPrefs is the
  * only copy: Get reads it, Set writes it, and a name never written reads as the default value.
  */
+using UnityEngine;
+
 public abstract class LocalStorageT<T>
 {
     protected string _name;
@@ -38,12 +40,11 @@ public abstract class LocalStorageT<T>
     }
 
     /// <summary>
-    /// Forgets the stored value, so the name reads as the default again. PlayerPrefs offers no
-    /// way here to remove one key, so the default value is stored in its place.
+    /// Forgets the stored value, so the name reads as the default again.
     /// </summary>
     public void Clear()
     {
-        Reset();
+        PlayerPrefs.DeleteKey( _name );
     }
 
     protected abstract T Load();

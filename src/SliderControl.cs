@@ -10,17 +10,8 @@ public class SliderControl : MonoBehaviour {
     private RectTransform content;
 
     public void SetValue(float value) {
-        if (value < 0f) {
-            value = 0f;
-        } else if (value > 1f) {
-            value = 1f;
-        }
-        if (content == null) {
-            return;
-        }
         RectTransform viewport = content.parent as RectTransform;
-        float viewWidth = viewport != null ? viewport.rect.width : 0f;
-        float range = content.rect.width - viewWidth;
+        float range = content.rect.width - viewport.rect.width;
         if (range < 0f) {
             range = 0f;
         }

@@ -21,7 +21,6 @@ public class UI_RestartPage : UIPageBase
 
     private bool countDowning;
     private float countDownTimer;
-    private bool restarting;
 
     void Awake()
     {
@@ -36,8 +35,7 @@ public class UI_RestartPage : UIPageBase
             AudioManager.instance.PlaySFX(AudioManager.SFX_TYPE.UI_CLICK);
             Restart();
         });
-        if (!countDowning)
-            RestartPage.SetActive(false);
+        RestartPage.SetActive(false);
     }
 
     void FixedUpdate()
@@ -74,9 +72,6 @@ public class UI_RestartPage : UIPageBase
     void Restart()
     {
         countDowning = false;
-        // The button and the end of the countdown both lead here; the scene is loaded once.
-        if (restarting) return;
-        restarting = true;
         SceneManager.LoadScene(0);
     }
 

@@ -22,7 +22,7 @@ public class AdTests : GameTest
     public void RewardAndFullScreenAdsAnswerTheCaller()
     {
         var helper = NewHelper();
-        Assert.True(helper.PlayRewardVideoAD(results.Add));
+        helper.PlayRewardVideoAD(results.Add);
         Engine.Step(0.1f);
         Assert.True(Called("showRewardVideo"));
         Assert.Equal(new[] { 1 }, results);

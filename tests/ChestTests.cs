@@ -13,7 +13,7 @@ public class ChestTests : GameTest
     // Data_Game as the scene makes it, from the saved values given as "key=value" pairs.
     static Data_Game Data(params string[] prefs)
     {
-        foreach (var p in prefs) { var kv = p.Split('='); if (int.TryParse(kv[1], out int n)) PlayerPrefs.SetInt(kv[0], n); else PlayerPrefs.SetString(kv[0], kv[1]); }
+        Prefs(prefs);
         var dg = new GameObject("Data_Game").AddComponent<Data_Game>();
         dg.Init();
         return dg;
@@ -62,13 +62,12 @@ public class ChestTests : GameTest
         }
     }
 
-    static T F<T>(object o, string field) => GameHost.Get<T>(o, field);
     static bool Shown(object page, string field) => F<GameObject>(page, field).activeInHierarchy;
 
     // Three keys after a level: the level-complete page's chest button opens the chest page.
     UI_TreasureChestPage OpenChest()
     {
-        PageTests.Prefs("KeysCount3=3", "CurCoinsTotalCountForKeysGot3=30", "CurLevelTotalCountForKeysGot3=1", "HerosUnlockList3=4;");
+        Prefs("KeysCount3=3", "CurCoinsTotalCountForKeysGot3=30", "CurLevelTotalCountForKeysGot3=1", "HerosUnlockList3=4;");
         GameHost.Boot(prefsFile);
         UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.LEVEL_COMPLETED);
         Engine.Step(1f);

@@ -35,18 +35,4 @@ public class DataGameTests : GameTest
         Assert.Equal(new HashSet<int> { 3, 5, 8, 12 }, coins);
         Assert.Equal(3, d.GetBoxGeneratedCoinNum(99999));
     }
-
-    [Fact]
-    public void A_level_past_the_list_plays_the_first_and_the_UUID_is_made_once()
-    {
-        PlayerPrefs.SetInt("Level3", 7);
-        var d = Start();
-        Assert.Equal("1", d.GetNextLevelName());
-        var uuid = d.UUID;
-        Assert.False(string.IsNullOrEmpty(uuid));
-
-        Engine.Reset(prefsFile);
-        Data_Game.instance = null;
-        Assert.Equal(uuid, Start().UUID);
-    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using UnityStub;
 using Xunit;
 
@@ -14,6 +15,15 @@ public abstract class GameTest : IDisposable
     {
         GameHost.ForgetSingletons();
         Engine.Reset(prefsFile);
+    }
+
+    // A private field of a game object's component (scene references, private state).
+    internal static T F<T>(object o, string field) => GameHost.Get<T>(o, field);
+
+    // Saved values as "key=value" pairs (int or string), written before the game reads them.
+    internal static void Prefs(params string[] pairs)
+    {
+        foreach (var p in pairs) { var kv = p.Split('='); if (int.TryParse(kv[1], out int n)) PlayerPrefs.SetInt(kv[0], n); else PlayerPrefs.SetString(kv[0], kv[1]); }
     }
 
     public virtual void Dispose()

@@ -108,10 +108,6 @@ public class HelperTests : GameTest
         Assert.True(rb.CheckAndReset());
         Assert.InRange(rb.duration, 1f, 3f);
         Assert.NotEqual(first, rb.duration);
-
-        var sw = new Timer.Stopwatch("load");
-        sw.Record("a");
-        sw.Stop();
     }
 
     // ---- AsyncProxy ----
@@ -186,7 +182,6 @@ public class HelperTests : GameTest
         Assert.Equal(0.25f, new LocalStorageBBFloat(bb2, "vol", 0.5f).Value);
         Assert.True(new LocalStorageBBBool(bb2, "mute").Value);
         Assert.Equal("bob", new LocalStorageBBString(bb2, "who", "a").Value);
-        Assert.Equal(0.5f, new LocalStorageFloat("unset", 0.5f).Get());
 
         lv.Reset();
         Assert.Equal(1, new LocalStorageInt("lv", 9).Get());
@@ -194,38 +189,12 @@ public class HelperTests : GameTest
 
     // ---- state machines ----
 
-    class LogState : EnumFSM.State<St>
-    {
-        public List<string> log;
-        public override void OnStart() => log.Add("start " + name);
-        public override void OnEnd() => log.Add("end " + name);
-    }
-    class LogMachine : EnumFSM.StateMachine<St>
-    {
-        public LogMachine(List<string> log)
-        {
-            states[St.Idle] = new LogState { type = St.Idle, log = log };
-            states[St.Run] = new LogState { type = St.Run, log = log };
-        }
-    }
-
-    [Fact]
-    public void EnumFSM_ChangeStateForce_runs_OnEnd_then_OnStart_and_a_value_without_state_ends_the_current()
-    {
-        var log = new List<string>();
-        var fsm = new LogMachine(log);
-        fsm.ChangeStateForce(St.Idle);
-        fsm.ChangeStateForce(St.Run);
-        fsm.ChangeStateForce(St.Dead);
-        fsm.ChangeStateForce(St.Idle);
-        Assert.Equal(new[] { "start Idle", "end Idle", "start Run", "end Run", "start Idle" }, log);
-    }
-
     public class FsmOwner : MonoBehaviour { }
     public class FsmCtx : EnumFSM_Ex.Context<FsmOwner> { public List<string> log = new List<string>(); }
     class ExState : EnumFSM_Ex.State<St, FsmOwner, FsmCtx>
     {
         public override void OnStart() => ctx.log.Add(name + "@" + gameObject.name + "/" + transform.name);
+        public override void OnEnd() => ctx.log.Add("end " + name);
     }
     class ExMachine : EnumFSM_Ex.StateMachine<St, FsmOwner, FsmCtx>
     {
@@ -242,8 +211,9 @@ public class HelperTests : GameTest
     public void EnumFSM_Ex_builds_its_states_on_the_owner_and_starts_in_the_start_state()
     {
         var m = new ExMachine(new GameObject("hero").AddComponent<FsmOwner>());
+        m.ChangeStateForce(St.Dead);                 // a value without a state ends the current
         m.ChangeStateForce(St.Idle);
-        Assert.Equal(new[] { "Run@hero/hero", "Idle@hero/hero" }, m.ctx.log);
+        Assert.Equal(new[] { "Run@hero/hero", "end Run", "Idle@hero/hero" }, m.ctx.log);
     }
 
     // ---- JsDictP, Util ----

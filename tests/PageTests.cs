@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,16 +7,9 @@ using Xunit;
 // Jobs 6, 7, 9 and 11 (level complete, level select, new skin, settings) through the booted scene, and the rules they rest on.
 public class PageTests : GameTest
 {
-    internal static T F<T>(object o, string field) => GameHost.Get<T>(o, field);
     internal static void Press(Button b) => Assert.True(b.Press(), b.name + " did not take the press");
     internal static bool Shown(GameObject g) => g.activeInHierarchy;
     internal static string Skin(GameObject player) => player.transform.Find("player").GetChild(0).name;   // the model under the player
-
-    // Saved values as "key=value" pairs (int or string), written before the game reads them.
-    internal static void Prefs(params string[] pairs)
-    {
-        foreach (var p in pairs) { var kv = p.Split('='); if (int.TryParse(kv[1], out int n)) PlayerPrefs.SetInt(kv[0], n); else PlayerPrefs.SetString(kv[0], kv[1]); }
-    }
 
     void Boot(params string[] prefs) { Prefs(prefs); GameHost.Boot(prefsFile); }
 
@@ -196,13 +187,10 @@ public class PageTests : GameTest
             Assert.Equal(!on, F<GameObject>(UI_HUD.instance, "VibrateOffMark").activeSelf);
             var sfx = F<AudioSource>(AudioManager.instance, "sfxAudioSource");
             sfx.lastPlayed = null;
-            var log = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(log);
-            try { Assert.True(GameHost.StartLevel()); GameHost.Swipe("right"); GameHost.WaitStill(); }
-            finally { Console.SetOut(stdout); }
+            int vibrations = Handheld.vibrations;
+            Assert.True(GameHost.StartLevel()); GameHost.Swipe("right"); GameHost.WaitStill();
             Assert.Equal(on, sfx.lastPlayed != null);              // the player's moving and stopping sounds
-            Assert.Equal(on, log.ToString().Contains("VibrateDevice")); // the player stopping vibrates
+            Assert.Equal(on, Handheld.vibrations > vibrations);    // the player stopping vibrates
             if (!on) { Boot(); SwitchBoth(); }
         }
     }

@@ -11,7 +11,7 @@ public class ShopTests : GameTest
     static Data_Game Data(params string[] prefs)
     {
         PlayerPrefs.DeleteAll();
-        foreach (var p in prefs) { var kv = p.Split('='); if (int.TryParse(kv[1], out int n)) PlayerPrefs.SetInt(kv[0], n); else PlayerPrefs.SetString(kv[0], kv[1]); }
+        Prefs(prefs);
         var dg = Data_Game.instance ? Data_Game.instance : new GameObject("Data_Game").AddComponent<Data_Game>();
         dg.Init();
         return dg;
@@ -47,12 +47,10 @@ public class ShopTests : GameTest
         Assert.Equal("", ShopManager.instance.GetConditionDesc(2, false));
     }
 
-    static T F<T>(object o, string field) => GameHost.Get<T>(o, field);
-
     // The shop from the home page's shop button; returns the page with its items listed and the skin in use selected.
     UI_NewShopPage OpenShop(params string[] prefs)
     {
-        PageTests.Prefs(prefs);
+        Prefs(prefs);
         GameHost.Boot(prefsFile);
         PageTests.Press(F<Button>(UI_StartPage.instance, "shopButton"));
         Engine.Step(0.2f);

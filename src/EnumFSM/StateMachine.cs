@@ -14,10 +14,6 @@ namespace EnumFSM
         // The running state, or null before the first change or when its value has no state.
         protected State<TEnum> curState;
 
-        public StateMachine()
-        {
-        }
-
         public void ChangeStateForce(TEnum state)
         {
             State<TEnum> next;

@@ -88,6 +88,14 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
         public static void DeleteAll() { Data.Clear(); Save(); }
+        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
+    }
+
+    // The phone's vibration: nothing shakes here; the count of vibrations is kept so it can be read.
+    public static class Handheld
+    {
+        internal static int vibrations;
+        public static void Vibrate() => vibrations++;
     }
 
     public static class Application
