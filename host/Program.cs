@@ -53,8 +53,12 @@ public static class Program
                 button = new[] { "collectButton", "getItButton" }.FirstOrDefault(b => GameHost.Get<Button>(next, b).gameObject.activeSelf);
             Engine.Step(0.5f);
             if (button != null) GameHost.Press(GameHost.Get<Button>(next, button));
-            GameHost.Print("level-complete page: dot skin " + GameHost.Get<Text>(next, "progressText").text + ", "
-                + GameHost.Get<Text>(next, "rdCollectionPanelCurAddCoinsText").text + " coins, " + (button ?? "no button") + " pressed");
+            if (GameHost.Get<int>(next, "curRoadDotCollectSkinId") == 0)    // normal mode: the level's coins and the open-chest button
+                GameHost.Print("level-complete page: " + GameHost.Get<Text>(next, "curCoinsText").text + " coins, open-chest button "
+                    + (GameHost.Get<Button>(next, "openBoxButton").gameObject.activeSelf ? "shown" : "not shown"));
+            else
+                GameHost.Print("level-complete page: dot skin " + GameHost.Get<Text>(next, "progressText").text + ", "
+                    + GameHost.Get<Text>(next, "rdCollectionPanelCurAddCoinsText").text + " coins, " + (button ?? "no button") + " pressed");
             Engine.Step(2f);
             GameHost.Print("coins " + dg.Coins + "; level-complete page " + (GameHost.PageShown("NextLevelPage") ? "shown" : "hidden")
                 + ", level select page " + (GameHost.PageShown("SelectLevelPage") ? "shown" : "not shown"));
