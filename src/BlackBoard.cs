@@ -66,14 +66,11 @@ public class BlackBoard<T>
             }
 
             var lenAfter = list.Count;
-            if( lenBefore == lenAfter )
+            if( lenBefore <= lenAfter )
             {
                 i++;
             }
-            else
-            {
-                lenBefore = list.Count;
-            }
+            lenBefore = lenAfter;
         }
     }
 

@@ -346,6 +346,16 @@ public class Data_Game : MonoBehaviour
 		this.curUsedPlayerId = 1;
 		this.curUninterruptedPlayDays = 0;
 		this.herosUnlockList.Clear();
+		this.herosShowedNewUnlockList.Clear();
+		this.levelAlreadyGotKeyList.Clear();
+		this.curGotHerosListForTreasureChest.Clear();
+		this.keysCount = 0;
+		this.curCollectedRoadDots = 0;
+		this.lastAddKeysGotCoinsLevel = 0;
+		this.curOpenTreasureChestTimes = 1;
+		this.curCoinsTotalCountForKeysGot = 0;
+		this.curLevelTotalCountForKeysGot = 0;
+		this.isKeysGotFull = false;
 		this.enableSceneLoadingEffect = true;
 		PlayerPrefs.DeleteAll();
 	}

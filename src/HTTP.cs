@@ -25,6 +25,7 @@ public static class HTTP {
         hwRq.Timeout = 5000;
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
+        hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] array = Encoding.UTF8.GetBytes(postData);
         hwRq.ContentLength = array.Length;
         using(Stream stream = await hwRq.GetRequestStreamAsync()) {
@@ -33,7 +34,7 @@ public static class HTTP {
         }
 
         HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
-        string text = responses.ContentEncoding;
+        string text = responses.CharacterSet;
         if(text == null || text.Length < 1) {
             text = "UTF-8";
         }
@@ -66,6 +67,7 @@ public static class HTTP {
         hwRq.Timeout = 5000;
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
+        hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] array = Encoding.UTF8.GetBytes(postData);
         hwRq.ContentLength = array.Length;
         using(Stream stream = hwRq.GetRequestStream()) {
@@ -74,7 +76,7 @@ public static class HTTP {
         }
 
         HttpWebResponse responses = hwRq.GetResponse() as HttpWebResponse;
-        string text = responses.ContentEncoding;
+        string text = responses.CharacterSet;
         if(text == null || text.Length < 1) {
             text = "UTF-8";
         }
@@ -92,6 +94,7 @@ public static class HTTP {
         hwRq.Timeout = 5000;
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
+        hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] array = Encoding.UTF8.GetBytes(postData);
         hwRq.ContentLength = array.Length;
         using(Stream stream = hwRq.GetRequestStream()) {
@@ -100,7 +103,7 @@ public static class HTTP {
         }
 
         HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
-        string text = responses.ContentEncoding;
+        string text = responses.CharacterSet;
         if(text == null || text.Length < 1) {
             text = "UTF-8";
         }

@@ -26,7 +26,7 @@ public class LevelRewardsData {
         if(!data) {
             return false;
         }
-        char[] splitFlag = { '\r' };
+        char[] splitFlag = { '\r', '\n' };
         string[] lines = data.text.Split(splitFlag, System.StringSplitOptions.RemoveEmptyEntries);
         if(lines.Length <= 1) {
             return false; // 空文件没有数据

@@ -99,7 +99,7 @@ public class PageDragtorH : PageDragtor
     {
         // Tweens over time seconds. A positive delta moves the strip right and lowers
         // GetChildLeft2ParentCenter by the same amount.
-        target.DOLocalMoveX(target.localPosition.x + delta, time);
+        t = target.DOLocalMoveX(target.localPosition.x + delta, time);
     }
 
     protected override void DoMoveQuick(float delta)
@@ -164,10 +164,10 @@ public abstract class PageDragtor
     }
     public void OnBeginDrag(Vector2 delta)
     {
+        // Only stops the snap: the event system's OnDrag, in the same frame with the same delta,
+        // moves the strip.
         if (t != null && !t.IsComplete())
             t.Kill();
-
-        Drag(delta);
     }
     public void OnDrag(Vector2 delta)
     {

@@ -465,7 +465,7 @@ public class Timer : MonoBehaviour
             records.Add(new _()
             {
                 name = mark,
-                ticks = sw.ElapsedTicks,
+                ticks = sw.Elapsed.Ticks,
             });
         }
 

@@ -247,12 +247,14 @@ public class UI_HUD : UIPageBase
     }
 
     private Vector3 topBarOriPos;
+    private Tweener hideTweener;
 
     public void HideHUD()
     {
         Vector3 tarPos = new Vector3(topBarOriPos.x, topBarOriPos.y + 3, topBarOriPos.z);
-        // The page is switched off only after the 0.8 second lift ends.
-        topBarRT.DOMove(tarPos, 0.8f).onComplete = delegate
+        // The page is switched off only after the 0.8 second lift ends; ShowHUD stops a lift still running.
+        hideTweener = topBarRT.DOMove(tarPos, 0.8f);
+        hideTweener.onComplete = delegate
         {
             HudPage.SetActive(false);
         };
@@ -267,6 +269,8 @@ public class UI_HUD : UIPageBase
         )
     {
         HudPage.SetActive(true);
+        if (hideTweener != null && !hideTweener.IsComplete())
+            hideTweener.Kill();
 
         coinBar.SetActive(showCoinItem);
         levelBar.SetActive(showLevelItem);
@@ -274,8 +278,9 @@ public class UI_HUD : UIPageBase
         keysPanel.SetActive(showKeysItem);
         roadDotBar.SetActive(showRoadDotBar);
 
-        // Shows the stored coin total straight away, without the counting tween.
+        // Shows the stored coin total straight away, without the counting tween, and counts on from it.
         coinsText.text = Data_Game.instance.Coins.ToString();
+        mOldScore = Data_Game.instance.Coins;
 
         // Brings the bar back from where Start or HideHUD left it, bouncing over 1.2 seconds.
         topBarRT.DOMove(topBarOriPos, 1.2f).SetEase(Ease.OutBounce);

@@ -178,7 +178,8 @@ public class UI_NextLevelPage : UIPageBase
                 Vector3 tarPos2 = new Vector3(coinBar.rectTransform.position.x, coinBar.rectTransform.position.y, coinBar.rectTransform.position.z);
                 Tweener coinMOveTweener2 = coinImage.rectTransform.DOMove(tarPos2, duration2);
 
-                InvokeRepeating("PlayFlyingCoinsSFX", 0, 0.18f);
+                if (!IsInvoking("PlayFlyingCoinsSFX"))
+                    InvokeRepeating("PlayFlyingCoinsSFX", 0, 0.18f);
 
                 coinMOveTweener2.onComplete = () => { Destroy(coinImage.gameObject); };
             };
@@ -218,6 +219,7 @@ public class UI_NextLevelPage : UIPageBase
 
     void OnCollectButtonClicked()
     {
+        collectButton.interactable = false;
         Data_Game.instance.curCollectedRoadDots += LevelControl.instance.curLevelRoadDots;
         Data_Game.instance.RoadDots = 0;
         Data_Game.instance.SaveData();
@@ -227,10 +229,11 @@ public class UI_NextLevelPage : UIPageBase
 
     void OnGetItButtonClicked()
     {
+        getItButton.interactable = false;
         Data_Game.instance.curCollectedRoadDots = 0;
         Data_Game.instance.RoadDots -= actualUsedRD;
         Data_Game.instance.SaveData();
-        DoGetCoinsAnim(LevelControl.instance.curLevelCoins);
+        DoGetCoinsAnim(LevelControl.instance.curLevelCoins + curLevelExtraRewardCoins);
         ShopManager.instance.SetCurUse(curRoadDotCollectSkinId);
     }
 

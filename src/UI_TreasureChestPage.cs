@@ -168,6 +168,9 @@ public class UI_TreasureChestPage : UIPageBase
 
 	void DoOpeningBox(Button btn)
 	{
+		if (!btn.enabled)
+			return;
+
 		if (curPhaseKeyRemainingCount <= 0)
 		{
 			AudioManager.instance.PlaySFX(AudioManager.SFX_TYPE.OPENBOX_FAILED);
@@ -300,14 +303,15 @@ public class UI_TreasureChestPage : UIPageBase
 		{
 			float timeInterval = Random.Range(0.2f, 0.6f);
 			var itemSeq = img.rectTransform.DOMove(new Vector3(coinBar.rectTransform.position.x, coinBar.rectTransform.position.y, coinBar.rectTransform.position.z), timeInterval);
-			InvokeRepeating("PlayFlyingCoinsSFX", 0.25f, 0.18f);
+			if (!IsInvoking("PlayFlyingCoinsSFX"))
+				InvokeRepeating("PlayFlyingCoinsSFX", 0.25f, 0.18f);
 			itemSeq.SetEase(Ease.InCubic);
 			mysequence.Join(itemSeq);
 		}
 
 		mysequence.onComplete = () =>
 		{
-			CancelInvoke();
+			CancelInvoke("PlayFlyingCoinsSFX");
 
 			int curCoins = Data_Game.instance.AddCoins(coinsCount);
 			UI_HUD.instance.SetCoins(curCoins, false);
@@ -366,6 +370,10 @@ public class UI_TreasureChestPage : UIPageBase
 		Sprite sprite = Resources.Load<Sprite>("skins/" + TreasureChestManager.GetInstance().GetBestRewardsSkinId() + "_3");
 		avatar.sprite = sprite;
 		avatar.SetNativeSize();
+
+		curClickedBtnIdx = 0;
+		foreach (Button btn in cellButtons)
+			btn.enabled = true;
 
 		curPhase = PHASE.USING_CHEST_KEYS;
 		curPhaseKeyRemainingCount = Data_Game.instance.GetCurKeyCount();

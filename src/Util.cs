@@ -177,14 +177,13 @@ public static class Util
     #endregion
     public static void Copy(object from, object to)
     {
-        // Reads every public field of the runtime type of `to` from `to` and writes it into
-        // `from`. Data therefore flows from the second argument into the first, and `from` must be
-        // of that type or a subtype.
-        var type = to.GetType();
+        // Reads every public field of the runtime type of `from` from `from` and writes it into
+        // `to`, which must be of that type or a subtype.
+        var type = from.GetType();
         var fields = type.GetFields();
         foreach (FieldInfo item in fields)
         {
-            item.SetValue(from, item.GetValue(to));
+            item.SetValue(to, item.GetValue(from));
         }
     }
 }

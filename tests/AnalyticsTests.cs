@@ -138,6 +138,14 @@ public class AnalyticsTests : GameTest
         got.Sort(string.CompareOrdinal);
         Assert.Equal(new[] { "[1]", "[2]", "[3]" }, got);
 
+        server.Gzip = true;                                  // compressed replies are read as text too
+        Assert.Contains("\"code\":0", HTTP.PostSync(post, "d_data=[4]"));
+        rq = HTTP.PostSyncRq(post, "d_data=[5]"); async = HTTP.Post(post, "d_data=[6]");
+        Assert.True(Until(() => rq.IsCompleted && async.IsCompleted));
+        Assert.Contains("\"code\":0", await rq);
+        Assert.Contains("\"code\":0", await async);
+        Assert.Equal(server.ConfigJson, HTTP.GetSync(config));
+
         var missing = HTTP.Get(server.BaseUrl + "/nothing"); // a 404 fails the task
         Assert.True(Until(() => missing.IsCompleted));
         Assert.IsType<WebException>(missing.Exception.InnerException);

@@ -65,9 +65,10 @@ public class ChestTests : GameTest
     static bool Shown(object page, string field) => F<GameObject>(page, field).activeInHierarchy;
 
     // Three keys after a level: the level-complete page's chest button opens the chest page.
-    UI_TreasureChestPage OpenChest()
+    UI_TreasureChestPage OpenChest(params string[] prefs)
     {
         Prefs("KeysCount3=3", "CurCoinsTotalCountForKeysGot3=30", "CurLevelTotalCountForKeysGot3=1", "HerosUnlockList3=4;");
+        Prefs(prefs);
         GameHost.Boot(prefsFile);
         UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.LEVEL_COMPLETED);
         Engine.Step(1f);
@@ -113,6 +114,23 @@ public class ChestTests : GameTest
         Assert.False(F<Button>(chest, "videoADButton").gameObject.activeSelf);
         PageTests.Press(F<Button>(chest, "returnButton"));
         Assert.True(Shown(UI_SelectLevelPage.instance, "SelectLevelPage"));
+    }
+
+    [Fact]
+    public void AChestShownAgainOpensItsOwnFirstBox()
+    {
+        var chest = OpenChest("CurGotHerosListForTreasureChest3=5;");   // coins in every cell
+        var cells = F<Button[]>(chest, "cellButtons");
+        for (int i = 0; i < 3; i++) { PageTests.Press(cells[i]); Engine.Step(0.6f); }
+        Engine.Step(3f);
+        Data_Game.instance.AddKey(3);
+        Data_Game.instance.AddCurCoinsTotalCountForKeysGot(30);
+        UIPageMgr.GetInstance().ShowPage(UIPageMgr.PAGE_TYPE.CHEST_BOX);
+        int coins = Data_Game.instance.Coins, first = TreasureChestManager.GetInstance().GetBoxItem(0).param;
+        Assert.True(first > 0);
+        PageTests.Press(cells[0]);
+        Engine.Step(3.6f);
+        Assert.Equal(coins + first, Data_Game.instance.Coins);
     }
 
     [Fact]

@@ -272,13 +272,13 @@ public class HelperTests : GameTest
     class Pair { public int n; public string s; }
 
     [Fact]
-    public void Util_Copy_writes_the_second_arguments_fields_into_the_first()
+    public void Util_Copy_writes_the_first_arguments_fields_into_the_second()
     {
-        var first = new Pair { n = 1, s = "one" };
-        var second = new Pair { n = 2, s = "two" };
-        Util.Copy(first, second);
-        Assert.Equal((2, "two"), (first.n, first.s));
-        Assert.Equal((2, "two"), (second.n, second.s));
+        var from = new Pair { n = 1, s = "one" };
+        var to = new Pair { n = 2, s = "two" };
+        Util.Copy(from, to);
+        Assert.Equal((1, "one"), (to.n, to.s));
+        Assert.Equal((1, "one"), (from.n, from.s));
     }
 
     // ---- ColliderEnter, TriggerEnter ----
@@ -351,15 +351,24 @@ public class HelperTests : GameTest
         pd.target = strip;
         go.SetActive(true);
 
+        // The event system hands begin-drag and the first drag the same event.
+        void Drag(float dx) { var e = new PointerEventData(new Vector2(dx, 30)); pd.OnBeginDrag(e); pd.OnDrag(e); }
         pd.Init();
         Assert.Equal(1000f, strip.anchoredPosition.x, 3);
-        pd.OnBeginDrag(new PointerEventData(new Vector2(-800, 30)));
-        pd.OnDrag(new PointerEventData(new Vector2(-900, 0)));
+        Drag(-1700);
         Assert.Equal(new Vector2(-700, 0), strip.anchoredPosition);
         pd.OnEndDrag(new PointerEventData());
         Engine.Step(0.3f);
         Assert.Equal(-1000f, strip.anchoredPosition.x, 3);
         Assert.Equal(new[] { 0, 2 }, pd.picked);
+
+        Drag(1700);
+        pd.OnEndDrag(new PointerEventData());
+        Engine.Step(0.1f);
+        float x = strip.anchoredPosition.x;                      // halfway back to the first page, a new drag stops the snap
+        Drag(-300);
+        Engine.Step(0.3f);
+        Assert.Equal(x - 300, strip.anchoredPosition.x, 3);
     }
 
     // ---- UIGradient, FDGradient ----
@@ -422,7 +431,8 @@ public class HelperTests : GameTest
         var lin = new GameObject("linear");
         lin.transform.localScale = new Vector3(2, 1, 1);
         var lr = lin.AddComponent<Renderer>();
-        lin.AddComponent<FDGradientLinear>().Angle = 45;
+        var flin = lin.AddComponent<FDGradientLinear>();
+        flin.Angle = 45;
         var ui = new GameObject("ui");
         (ui.transform as RectTransform).sizeDelta = new Vector2(200, 100);
         var img = ui.AddComponent<Image>();
@@ -438,6 +448,11 @@ public class HelperTests : GameTest
         ang.Center = new Vector2(0.9f, 0.1f);
         Engine.Frame();
         Assert.Equal(0.9f, r.sharedMaterial.GetFloat("_CenterX"));
+        flin.Angle = 135;                                        // past 90 the slant keeps its quadrant
+        lui.Angle = 150;
+        Engine.Frame();
+        Assert.Equal(116.57f, lr.sharedMaterial.GetFloat("_Angle"), 2);
+        Assert.Equal(130.89f, lui.GradientMat.GetFloat("_Angle"), 2);
     }
 
     // ---- small components ----

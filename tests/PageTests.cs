@@ -46,6 +46,7 @@ public class PageTests : GameTest
         Assert.False(Shown(F<Button>(Next, "getItButton").gameObject));
 
         Press(F<Button>(Next, "collectButton"));
+        Assert.False(F<Button>(Next, "collectButton").Press());   // a second tap adds nothing
         Assert.Equal(5 + coins + extra, PlayerPrefs.GetInt("Coins3"));
         Assert.Equal(dots, PlayerPrefs.GetInt("CurCollectedRoadDots3"));
         Assert.Equal(0, PlayerPrefs.GetInt("RoadDots3"));
@@ -64,10 +65,11 @@ public class PageTests : GameTest
         Assert.False(Shown(F<Button>(Next, "collectButton").gameObject));
 
         Press(F<Button>(Next, "getItButton"));
+        Assert.False(F<Button>(Next, "getItButton").Press());
         Assert.Equal(4, Data_Game.instance.curUsedPlayerId);
         Assert.True(Data_Game.instance.IsHeroUnlocked(4));
         Assert.Equal(ShopManager.SHOP_ITEM_STATUS.USED, ShopManager.instance.GetStatus(4));
-        Assert.Equal(coins, Data_Game.instance.Coins);
+        Assert.Equal(coins + 15, Data_Game.instance.Coins);      // the level's coins and its reward, as shown
         Assert.Equal(dots - 1, Data_Game.instance.RoadDots);    // one dot was left to reach 20; the rest carry on
         Assert.Equal(0, Data_Game.instance.curCollectedRoadDots);
         Engine.Step(2f);
@@ -163,6 +165,18 @@ public class PageTests : GameTest
         Assert.False(SelectShown);
         Assert.Same(select, UI_SelectLevelPage.instance);
         Assert.True(GameHost.Player.gameStarted);
+    }
+
+    [Fact]
+    public void HudShownWhileItsHideIsRunningStaysShown()
+    {
+        Boot();
+        var hud = UI_HUD.instance;
+        hud.HideHUD();
+        Engine.Step(0.3f);
+        hud.ShowHUD();
+        Engine.Step(1.5f);
+        Assert.True(Shown(F<GameObject>(hud, "HudPage")));
     }
 
     [Fact]

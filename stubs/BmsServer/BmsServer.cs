@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -27,6 +28,9 @@ public class BmsServer
 
     /// The answer to every batch POST (a test may set one without "code":0 to see the game retry).
     public string BatchAnswer { get; set; } = "{\"code\":0,\"msg\":\"ok\"}";
+
+    /// Whether answers go out gzip-compressed with a Content-Encoding header, as some servers send them.
+    public bool Gzip { get; set; }
 
     /// The d_data part (a JSON array of events) of every batch received, in order.
     public List<string> Batches { get { lock (batches) return new List<string>(batches); } }
@@ -71,6 +75,13 @@ public class BmsServer
         else { status = 404; answer = "{\"code\":404,\"msg\":\"not found\"}"; }
 
         byte[] bytes = Encoding.UTF8.GetBytes(answer);
+        if (Gzip)
+        {
+            var packed = new MemoryStream();
+            using (var zip = new GZipStream(packed, CompressionMode.Compress)) zip.Write(bytes, 0, bytes.Length);
+            bytes = packed.ToArray();
+            ctx.Response.AddHeader("Content-Encoding", "gzip");
+        }
         ctx.Response.StatusCode = status;
         ctx.Response.ContentType = "application/json; charset=utf-8";
         ctx.Response.ContentLength64 = bytes.Length;

@@ -283,5 +283,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Loop.invokes.Add(new Loop.Invocation { owner = this, method = methodName, due = Loop.time + time });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Loop.invokes.Add(new Loop.Invocation { owner = this, method = methodName, due = Loop.time + time, rate = repeatRate });
         public void CancelInvoke() { foreach (var i in Loop.invokes) if (i.owner == this) i.cancelled = true; }
+        public void CancelInvoke(string methodName) { foreach (var i in Loop.invokes) if (i.owner == this && i.method == methodName) i.cancelled = true; }
+        public bool IsInvoking(string methodName) => Loop.invokes.Exists(i => i.owner == this && i.method == methodName && !i.cancelled);
     }
 }

@@ -23,8 +23,8 @@ namespace BELLERIA.Graphics
             if (GradientMat != null)
             {
                 // Equal scales need no correction. Otherwise the tangent is multiplied by x/y:
-                // Angle 45 with scale (2,1) becomes atan(2) ≈ 63.43°. Atan returns values between
-                // -90° and 90°, so 135 becomes about -63.43°.
+                // Angle 45 with scale (2,1) becomes atan(2) ≈ 63.43°. Atan2 keeps the quadrant, so
+                // 135 becomes about 116.57°.
                 if (transform.localScale.x == transform.localScale.y)
                 {
                     GradientMat.SetFloat("_Angle", Angle);
@@ -33,7 +33,7 @@ namespace BELLERIA.Graphics
                 else
                 {
                     //(tana/1)*100000=(tanA/1)*2*(100000/2)
-                    float radian = Mathf.Atan(Mathf.Tan(Angle * Mathf.Deg2Rad) * transform.localScale.x / transform.localScale.y);
+                    float radian = Mathf.Atan2(Mathf.Sin(Angle * Mathf.Deg2Rad) * transform.localScale.x, Mathf.Cos(Angle * Mathf.Deg2Rad) * transform.localScale.y);
                     float angle = radian * Mathf.Rad2Deg;
 
                     GradientMat.SetFloat("_Angle", angle);

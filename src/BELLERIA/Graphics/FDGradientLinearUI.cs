@@ -23,8 +23,8 @@ namespace BELLERIA.Graphics
             if (GradientMat != null)
             {
                 var currentRectTransform = transform as RectTransform;
-                // Example: Angle 30 on a 200×100 rect gives atan(tan 30° × 2) ≈ 49.1°. As with any
-                // Atan result, the sent angle stays between -90° and 90°.
+                // Example: Angle 30 on a 200×100 rect gives atan(tan 30° × 2) ≈ 49.1°. Atan2 keeps
+                // the quadrant, so Angle 150 gives about 130.9°.
                 if (currentRectTransform.rect.width == currentRectTransform.rect.height)
                 {
                     GradientMat.SetFloat("_Angle", Angle);
@@ -32,7 +32,7 @@ namespace BELLERIA.Graphics
                 else
                 {
                     //(tana/1)*100000=(tanA/1)*2*(100000/2)
-                    float radian = Mathf.Atan(Mathf.Tan(Angle * Mathf.Deg2Rad) * currentRectTransform.rect.width / currentRectTransform.rect.height);
+                    float radian = Mathf.Atan2(Mathf.Sin(Angle * Mathf.Deg2Rad) * currentRectTransform.rect.width, Mathf.Cos(Angle * Mathf.Deg2Rad) * currentRectTransform.rect.height);
                     float angle = radian * Mathf.Rad2Deg;
 
                     GradientMat.SetFloat("_Angle", angle);
