@@ -53,6 +53,6 @@ public class BigCoinControl : MonoBehaviour {
     }
 
     void Update() {
-        transform.Rotate(0, Time.fixedDeltaTime * 90f * 2, 0);
+        transform.Rotate(0, Time.deltaTime * 90f * 2, 0);
     }
 }

@@ -44,7 +44,7 @@ public class CannonBulletControl : MonoBehaviour
                 break;
         }
         // Space.World keeps the travel axis independent of the bullet's own rotation.
-        this.myTransform.Translate(value * this.speed * Time.fixedDeltaTime, Space.World);
+        this.myTransform.Translate(value * this.speed * Time.deltaTime, Space.World);
     }
 
     private void OnTriggerEnter(Collider other)

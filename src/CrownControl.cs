@@ -23,7 +23,7 @@ public class CrownControl : MonoBehaviour
 
     void Update ()
     {
-        transform.Rotate(new Vector3(0, Time.fixedDeltaTime * 90.0f * 2, 0));
+        transform.Rotate(new Vector3(0, Time.deltaTime * 90.0f * 2, 0));
 
         if (pc && pc.IsReachToEndPoint())
         {

@@ -60,7 +60,7 @@ public class DragonControl : MonoBehaviour {
             }
             else
             {
-                player.KilledBy(other.gameObject);
+                player.KilledBy(gameObject);
             }
 
         }else if(other.gameObject.layer == LayerMask.NameToLayer("Wall"))

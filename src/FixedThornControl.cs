@@ -10,7 +10,7 @@ public class FixedThornControl : MonoBehaviour
             var pc = other.transform.GetComponent<PlayerControl>();
             if (pc && !pc.movingTargetName.StartsWith("Elevator") && !pc.IsDead() && !pc.IsInvincible())
             {
-                pc.KilledBy(other.gameObject);
+                pc.KilledBy(gameObject);
             }
         }
     }

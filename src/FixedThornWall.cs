@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 
@@ -31,7 +32,7 @@ public class FixedThornWall : NormalWall {
         Vector3 pos = Vector3.zero;
         var items = localPosString.Split(',');
         if (items.Length >= 3) {
-            pos = new Vector3(float.Parse(items[0]), float.Parse(items[1]), float.Parse(items[2]));
+            pos = new Vector3(float.Parse(items[0], CultureInfo.InvariantCulture), float.Parse(items[1], CultureInfo.InvariantCulture), float.Parse(items[2], CultureInfo.InvariantCulture));
         }
         GameObject go = CommonHelper.CreatePrefabAtPathInGame(Defines.PREFAB_ROOT_PATH + prefabName);
         go.transform.SetParent(parent.transform);

@@ -10,7 +10,7 @@ public class FloorThornAttackPartControl : MonoBehaviour
             var pc = collision.transform.GetComponent<PlayerControl>();
             if (pc && !pc.IsDead())
             {
-                pc.KilledBy(collision.gameObject);
+                pc.KilledBy(gameObject);
             }
         }
     }

@@ -95,7 +95,7 @@ public class FollowingDogControl : MonoBehaviour
     {
         if (other.gameObject.tag.Equals(Defines.TAG_PLAYER) && !pc.IsDead() && !pc.IsInvincible())
         {
-            pc.KilledBy(other.gameObject);
+            pc.KilledBy(gameObject);
         }
         else if (other.gameObject.GetInstanceID() == curTowardsTarget)
         {

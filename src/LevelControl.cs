@@ -20,6 +20,7 @@ public class LevelControl : MonoBehaviour
 
     [SerializeField]
     private GameObject completedLevelBlackHoleFx;
+    private GameObject completedLevelBlackHoleFxCopy;
 
     [SerializeField]
     private Image turnIntoBlackImg;
@@ -139,7 +140,8 @@ public class LevelControl : MonoBehaviour
 
     public void GotoNextLevel()
     {
-        completedLevelBlackHoleFx.SetActive(false);
+        if (completedLevelBlackHoleFxCopy)
+            completedLevelBlackHoleFxCopy.SetActive(false);
         turnIntoBlackImg.gameObject.SetActive(true);
         turnIntoBlackImg.DOFade(0.9f, 0.4f).onComplete = () =>
         {
@@ -215,7 +217,7 @@ public class LevelControl : MonoBehaviour
         }
         Vector3 positionWithHeight = new Vector3(endPoint.transform.position.x, 1.2f, endPoint.transform.position.z);
 
-        GameObject go = Instantiate(completedLevelBlackHoleFx);
+        GameObject go = completedLevelBlackHoleFxCopy = Instantiate(completedLevelBlackHoleFx);
         go.SetActive(true);
         go.transform.position = positionWithHeight;
         List<Transform> roadDots = new List<Transform>();
@@ -278,7 +280,7 @@ public class LevelControl : MonoBehaviour
         }
         Vector3 positionWithHeight = new Vector3(endPoint.transform.position.x, 1.2f, endPoint.transform.position.z);
 
-        GameObject go = Instantiate(completedLevelBlackHoleFx);
+        GameObject go = completedLevelBlackHoleFxCopy = Instantiate(completedLevelBlackHoleFx);
         go.SetActive(true);
         go.transform.position = positionWithHeight;
         if (dontMoving)

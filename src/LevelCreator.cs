@@ -133,7 +133,6 @@ public class LevelCreator : MonoBehaviour {
                 } else {
                     if(matIndex == i) { //  参考Simple Platform脚本
                         mats[i] = mat;
-                        break;
                     } else { // 否则应用其它原材料
                         mats[i] = render.sharedMaterials[i];
                     }

@@ -27,7 +27,8 @@ public class MagicBoxControl : MonoBehaviour
         if (other.tag.Equals(Defines.TAG_PLAYER))
         {
             // 持续一段时间就变回真实状态
-            Invoke("TurnIntoRealBox", param.delayTime);
+            if (!IsInvoking("TurnIntoRealBox"))
+                Invoke("TurnIntoRealBox", param.delayTime);
         }
     }
 

@@ -38,7 +38,7 @@ public class MultiFunctionPlatformControl : MonoBehaviour
         }
         else if (curStatus == STATUS.ROTATING)
         {
-            curAngles += 15;
+            curAngles += param.rotationDirection == 0 ? 15 : -15;
             myTransform.rotation = Quaternion.Euler(0, curAngles, 0);
             if (curAngles % 90 == 0)
             {
@@ -71,10 +71,14 @@ public class MultiFunctionPlatformControl : MonoBehaviour
     {
         foreach (var cc in ccs)
         {
-            cc.fireDirection++;
+            cc.fireDirection += param.rotationDirection == 0 ? 1 : -1;
             if (cc.fireDirection > (int)(CannonBulletControl.DIRECTION.RIGHT))
             {
                 cc.fireDirection = 0;
+            }
+            else if (cc.fireDirection < 0)
+            {
+                cc.fireDirection = (int)(CannonBulletControl.DIRECTION.RIGHT);
             }
         }
     }

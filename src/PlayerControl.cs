@@ -586,8 +586,8 @@ public class PlayerControl : MonoBehaviour {
     }
 
     public void StopMovingAtPoint(Vector3 pos) {
-        StopMoving2(false);
         transform.position = new Vector3(pos.x, transform.position.y, pos.z);
+        StopMoving2(false);
     }
 
     public void StopMoving2(bool resetPos = true) {

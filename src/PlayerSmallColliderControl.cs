@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class PlayerSmallColliderControl : MonoBehaviour {
 
+    private int touchingWalls;
 
     void Start() {
 
@@ -13,13 +14,15 @@ public class PlayerSmallColliderControl : MonoBehaviour {
 
     void OnTriggerEnter(Collider other) {
         if (other.gameObject.layer == LayerMask.NameToLayer("Wall")) {
+            touchingWalls++;
             LevelControl.instance.playerSmallColliderTouchWall = true;
         }
     }
 
     void OnTriggerExit(Collider other) {
         if (other.gameObject.layer == LayerMask.NameToLayer("Wall")) {
-            LevelControl.instance.playerSmallColliderTouchWall = false;
+            touchingWalls--;
+            LevelControl.instance.playerSmallColliderTouchWall = touchingWalls > 0;
         }
     }
 }

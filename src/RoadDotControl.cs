@@ -20,7 +20,7 @@ public class RoadDotControl : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        transform.Rotate(0f, Time.fixedDeltaTime * rotateSpeed, 0);
+        transform.Rotate(0f, Time.deltaTime * rotateSpeed, 0);
     }
 
     void OnTriggerEnter(Collider other) {

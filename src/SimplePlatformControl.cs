@@ -32,7 +32,7 @@ public class SimplePlatformControl : MonoBehaviour {
 			return;
 		}
 		if (curStatus == STATUS.ROTATING) {
-			curAngles += 15;
+			curAngles += param.rotationDirection == 0 ? 15 : -15;
 			myTransform.rotation = Quaternion.Euler(0, curAngles, 0);
 			if (curAngles % 90 == 0) {
 				curStatus = STATUS.STAY;

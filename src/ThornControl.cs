@@ -59,7 +59,7 @@ public class ThornControl : MonoBehaviour {
 			PlayerControl pc = collision.transform.GetComponent<PlayerControl>();
 			if (pc) {
 				if (!pc.IsDead()) {
-					pc.KilledBy(collision.gameObject);
+					pc.KilledBy(gameObject);
 				}
 			}
 		}

@@ -13,7 +13,7 @@ public class UmbrellaWeaponControl : MonoBehaviour {
 			UmbrellaControl uc = transform.parent.GetComponent<UmbrellaControl>();
             PlayerControl pc = other.gameObject.GetComponent<PlayerControl>();
             if (!pc.IsDead() && !pc.IsInvincible()) {
-                pc.KilledBy(other.gameObject);
+                pc.KilledBy(uc.gameObject);
             }
         }
     }

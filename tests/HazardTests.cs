@@ -84,6 +84,10 @@ public class HazardTests : GameTest
         Engine.Step(1.6f);
         Assert.Equal(0, bullets());
         Assert.True(Level3.Until(() => bullets() == 1, 0.4f));   // its cool-down is 2 s
+        var bullet = Engine.SceneObjects.First(g => g.GetComponent<CannonBulletControl>() && g.transform.position.z == 16).transform;
+        float x = bullet.position.x;
+        Engine.Step(0.25f);
+        Assert.Equal(8f * 0.25f, bullet.position.x - x, 2);      // bulletSpeed 8 a second, at the frame rate too
         Assert.True(Level3.Until(() => bullets() == 0, 1.2f));   // gone at the umbrella or the dragon house
     }
 

@@ -57,6 +57,11 @@ public class PlatformTests : GameTest
         Assert.InRange(pos.x, 8f, 8.1f);                         // through the 75° left of the quarter turn it took it at
         Engine.Step(1.9f);
         Assert.Equal(pos, pc.transform.position);                // stays stayTime (2 s)
+
+        var other = Level3.Place("enemies/SimplePlatform", 20, 20); // a platform whose data turns it the other way
+        other.GetComponent<SimplePlatformData>().rotationDirection = 1;
+        Engine.Step(0.2f);
+        Assert.Equal(270f, other.transform.rotation.eulerAngles.y, 2);
     }
 
     [Fact]

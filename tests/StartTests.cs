@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityStub;
 using UnityEngine.UI;
@@ -55,7 +56,9 @@ public class StartTests : GameTest
     public void EachObjectTypeOfTheLevelFileGetsItsData()
     {
         PlayerPrefs.SetInt("Level3", 2);
-        GameHost.Boot(prefsFile);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");              // a device with comma decimals
+        try { GameHost.Boot(prefsFile); } finally { CultureInfo.CurrentCulture = culture; }
         T C<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
         Assert.Equal(52, LevelControl.instance.curLevelTotalRoadDots);
@@ -86,7 +89,7 @@ public class StartTests : GameTest
         // Static walls with objDataParam: the tag, the thorn child, and for type 2 the dynamic control.
         var fixedWall = GameObject.Find("FixedThornWall_1");
         Assert.Equal("FixedThornWall", fixedWall.tag);
-        Assert.NotNull(fixedWall.GetComponentInChildren<FixedThornControl>());
+        Assert.Equal(new Vector3(0, 0, 0.5f), fixedWall.GetComponentInChildren<FixedThornControl>().transform.localPosition);   // pos0=0,0,0.5
         Assert.Equal(1.15f, fixedWall.GetComponent<BoxCollider>().size.x, 3);
         Assert.NotNull(C<DynamicThornWallControl>("DynamicThornWall_1"));
         Assert.Null(C<DynamicThornWallControl>("FixedThornWall_1"));
