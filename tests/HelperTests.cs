@@ -365,7 +365,7 @@ public class HelperTests : GameTest
         Drag(1700);
         pd.OnEndDrag(new PointerEventData());
         Engine.Step(0.1f);
-        float x = strip.anchoredPosition.x;                      // halfway back to the first page, a new drag stops the snap
+        float x = strip.anchoredPosition.x;                      // snapping back to the first page, a new drag stops the snap
         Drag(-300);
         Engine.Step(0.3f);
         Assert.Equal(x - 300, strip.anchoredPosition.x, 3);
