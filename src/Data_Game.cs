@@ -10,12 +10,12 @@ public class Data_Game : MonoBehaviour
 		if (Data_Game.instance == null)
 		{
 			Data_Game.instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 			this.LoadLevelConfigData();
 			this.InitBoxCoinCfg();
 			return;
 		}
-		UnityEngine.Object.DestroyImmediate(base.gameObject);
+		DestroyImmediate(gameObject);
 	}
 
 	private void Start()
@@ -25,17 +25,12 @@ public class Data_Game : MonoBehaviour
 
 	private void InitHerosUnlockList()
 	{
-		string[] array = PlayerPrefs.GetString("HerosUnlockList3").Split(new char[]
-		{
-			';'
-		});
+		string[] items = PlayerPrefs.GetString("HerosUnlockList3").Split(';');
 		this.herosUnlockList.Clear();
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
-			string text = array2[i];
 			int item = 0;
-			if (int.TryParse(text, out item))
+			if (int.TryParse(items[i], out item))
 			{
 				this.herosUnlockList.Add(item);
 			}
@@ -44,17 +39,12 @@ public class Data_Game : MonoBehaviour
 
 	private void InitHerosShowedNewUnlockList()
 	{
-		string[] array = PlayerPrefs.GetString("HerosShowedNewUnlockList3").Split(new char[]
-		{
-			';'
-		});
+		string[] items = PlayerPrefs.GetString("HerosShowedNewUnlockList3").Split(';');
 		this.herosShowedNewUnlockList.Clear();
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
-			string text = array2[i];
 			int item = 0;
-			if (int.TryParse(text, out item))
+			if (int.TryParse(items[i], out item))
 			{
 				this.herosShowedNewUnlockList.Add(item);
 			}
@@ -64,12 +54,12 @@ public class Data_Game : MonoBehaviour
 	private void InitCurUninterruptedPlayDays()
 	{
 		this.curUninterruptedPlayDays = PlayerPrefs.GetInt("CurUninterruptedPlayDays3");
-		int @int = PlayerPrefs.GetInt("LastLoginY3", 2000);
-		int int2 = PlayerPrefs.GetInt("LastLoginM3", 1);
-		int int3 = PlayerPrefs.GetInt("LastLoginD3", 1);
-		DateTime d = new DateTime(@int, int2, int3);
-		DateTime dateTime = DateTime.Now.ToLocalTime();
-		TimeSpan timeSpan = dateTime - d;
+		int lastLoginYear = PlayerPrefs.GetInt("LastLoginY3", 2000);
+		int lastLoginMonth = PlayerPrefs.GetInt("LastLoginM3", 1);
+		int lastLoginDay = PlayerPrefs.GetInt("LastLoginD3", 1);
+		DateTime lastLogin = new DateTime(lastLoginYear, lastLoginMonth, lastLoginDay);
+		DateTime now = DateTime.Now.ToLocalTime();
+		TimeSpan timeSpan = now - lastLogin;
 		if (timeSpan.Days == 1)
 		{
 			this.curUninterruptedPlayDays++;
@@ -78,25 +68,20 @@ public class Data_Game : MonoBehaviour
 		{
 			this.curUninterruptedPlayDays = 0;
 		}
-		PlayerPrefs.SetInt("LastLoginY3", dateTime.Year);
-		PlayerPrefs.SetInt("LastLoginM3", dateTime.Month);
-		PlayerPrefs.SetInt("LastLoginD3", dateTime.Day);
+		PlayerPrefs.SetInt("LastLoginY3", now.Year);
+		PlayerPrefs.SetInt("LastLoginM3", now.Month);
+		PlayerPrefs.SetInt("LastLoginD3", now.Day);
 		PlayerPrefs.SetInt("CurUninterruptedPlayDays3", this.curUninterruptedPlayDays);
 	}
 
 	private void InitLevelAlreadyGotKeyList()
 	{
-		string[] array = PlayerPrefs.GetString("LevelAlreadyGotKeyList3").Split(new char[]
-		{
-			';'
-		});
+		string[] items = PlayerPrefs.GetString("LevelAlreadyGotKeyList3").Split(';');
 		this.levelAlreadyGotKeyList.Clear();
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
-			string text = array2[i];
 			int item = 0;
-			if (int.TryParse(text, out item))
+			if (int.TryParse(items[i], out item))
 			{
 				this.levelAlreadyGotKeyList.Add(item);
 			}
@@ -105,17 +90,12 @@ public class Data_Game : MonoBehaviour
 
 	private void InitCurGotHerosListForTreasureChest()
 	{
-		string[] array = PlayerPrefs.GetString("CurGotHerosListForTreasureChest3").Split(new char[]
-		{
-			';'
-		});
+		string[] items = PlayerPrefs.GetString("CurGotHerosListForTreasureChest3").Split(';');
 		this.curGotHerosListForTreasureChest.Clear();
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
-			string text = array2[i];
 			int item = 0;
-			if (int.TryParse(text, out item))
+			if (int.TryParse(items[i], out item))
 			{
 				this.curGotHerosListForTreasureChest.Add(item);
 			}
@@ -144,9 +124,9 @@ public class Data_Game : MonoBehaviour
 		this.InitCurUninterruptedPlayDays();
 		this.InitLevelAlreadyGotKeyList();
 		this.InitCurGotHerosListForTreasureChest();
-		foreach (int num in this.curGotHerosListForTreasureChest)
+		foreach (int id in this.curGotHerosListForTreasureChest)
 		{
-			Debug.Log(num.ToString() + ",");
+			Debug.Log(id.ToString() + ",");
 		}
 		ShopManager shopManager = new ShopManager();
 		shopManager.Init();
@@ -162,9 +142,9 @@ public class Data_Game : MonoBehaviour
 	private void SaveHerosUnlockList()
 	{
 		string text = "";
-		foreach (int num in this.herosUnlockList)
+		foreach (int id in this.herosUnlockList)
 		{
-			text += num.ToString();
+			text += id.ToString();
 			text += ";";
 		}
 		PlayerPrefs.SetString("HerosUnlockList3", text);
@@ -173,9 +153,9 @@ public class Data_Game : MonoBehaviour
 	private void SaveHerosShowedNewUnlockList()
 	{
 		string text = "";
-		foreach (int num in this.herosShowedNewUnlockList)
+		foreach (int id in this.herosShowedNewUnlockList)
 		{
-			text += num.ToString();
+			text += id.ToString();
 			text += ";";
 		}
 		PlayerPrefs.SetString("HerosShowedNewUnlockList3", text);
@@ -184,9 +164,9 @@ public class Data_Game : MonoBehaviour
 	private void SaveLevelAlreadyGotKeyList()
 	{
 		string text = "";
-		foreach (int num in this.levelAlreadyGotKeyList)
+		foreach (int level in this.levelAlreadyGotKeyList)
 		{
-			text += num.ToString();
+			text += level.ToString();
 			text += ";";
 		}
 		PlayerPrefs.SetString("LevelAlreadyGotKeyList3", text);
@@ -195,9 +175,9 @@ public class Data_Game : MonoBehaviour
 	private void SaveCurGotHerosListForTreasureChest()
 	{
 		string text = "";
-		foreach (int num in this.curGotHerosListForTreasureChest)
+		foreach (int id in this.curGotHerosListForTreasureChest)
 		{
-			text += num.ToString();
+			text += id.ToString();
 			text += ";";
 		}
 		PlayerPrefs.SetString("CurGotHerosListForTreasureChest3", text);
@@ -211,7 +191,7 @@ public class Data_Game : MonoBehaviour
 		PlayerPrefs.SetInt("VibrateOn", this.VibrateOn);
 		PlayerPrefs.SetInt("SoundOn", this.SoundOn);
 		PlayerPrefs.SetInt("Round3", this.Round);
-		PlayerPrefs.SetInt("EnableSceneLoadingEffect", (!this.enableSceneLoadingEffect) ? 0 : 1);
+		PlayerPrefs.SetInt("EnableSceneLoadingEffect", this.enableSceneLoadingEffect ? 1 : 0);
 		PlayerPrefs.SetInt("CurUsedPlayerId3", this.curUsedPlayerId);
 		PlayerPrefs.SetInt("KeysCount3", this.keysCount);
 		PlayerPrefs.SetInt("CurOpenTreasureChestTimes3", this.curOpenTreasureChestTimes);
@@ -266,12 +246,12 @@ public class Data_Game : MonoBehaviour
 		this.levelList = new List<int>();
 		if (jsonData.ContainsKey("level_list"))
 		{
-			JsonData jsonData2 = jsonData["level_list"];
-			if (jsonData2.IsArray)
+			JsonData levelListData = jsonData["level_list"];
+			if (levelListData.IsArray)
 			{
-				for (int num = 0; num < jsonData2.Count; num++)
+				for (int i = 0; i < levelListData.Count; i++)
 				{
-					this.levelList.Add((int)jsonData2[num]);
+					this.levelList.Add((int)levelListData[i]);
 				}
 			}
 		}
@@ -293,9 +273,9 @@ public class Data_Game : MonoBehaviour
 
 	public bool IsHeroUnlocked(int id)
 	{
-		foreach (int num in this.herosUnlockList)
+		foreach (int unlockedId in this.herosUnlockList)
 		{
-			if (num == id)
+			if (unlockedId == id)
 			{
 				return true;
 			}
@@ -314,9 +294,9 @@ public class Data_Game : MonoBehaviour
 
 	public bool IsHeroAlreadyShowUnlockTip(int id)
 	{
-		foreach (int num in this.herosShowedNewUnlockList)
+		foreach (int shownId in this.herosShowedNewUnlockList)
 		{
-			if (num == id)
+			if (shownId == id)
 			{
 				return true;
 			}
@@ -362,50 +342,44 @@ public class Data_Game : MonoBehaviour
 
 	public int GetActualCoins(int coins)
 	{
-		return (int)Mathf.Ceil((float)coins + (float)coins * (this.curCoinAddition / 100f));
+		return (int)Mathf.Ceil(coins + coins * (this.curCoinAddition / 100f));
 	}
 
 	private bool InitBoxCoinCfg()
 	{
 		this.boxCoinDict = new Dictionary<int, Data_Game.LEVEL_BOX_ITEM>();
-		string[] array = ((TextAsset)Resources.Load("LevelData/exp_box")).text.Split(new char[]
-		{
-			'\n'
-		});
-		if (array.Length < 2)
+		string[] lines = ((TextAsset)Resources.Load("LevelData/exp_box")).text.Split('\n');
+		if (lines.Length < 2)
 		{
 			return false;
 		}
-		for (int i = 1; i < array.Length; i++)
+		for (int i = 1; i < lines.Length; i++)
 		{
-			string[] array2 = array[i].Split(new char[]
+			string[] items = lines[i].Split(',');
+			if (items.Length >= 34)
 			{
-				','
-			});
-			if (array2.Length >= 34)
-			{
-				int key = int.Parse(array2[0]);
-				Data_Game.LEVEL_BOX_ITEM level_BOX_ITEM = new Data_Game.LEVEL_BOX_ITEM();
-				level_BOX_ITEM.totalWeight = 0;
-				level_BOX_ITEM.coinItems = new List<Data_Game.BOX_COIN_ITEM>();
-				int num = 2;
-				int num2 = 0;
+				int key = int.Parse(items[0]);
+				Data_Game.LEVEL_BOX_ITEM levelBoxItem = new Data_Game.LEVEL_BOX_ITEM();
+				levelBoxItem.totalWeight = 0;
+				levelBoxItem.coinItems = new List<Data_Game.BOX_COIN_ITEM>();
+				int column = 2;
+				int nextMin = 0;
 				for (int j = 0; j < 16; j++)
 				{
-					Data_Game.BOX_COIN_ITEM box_COIN_ITEM = new Data_Game.BOX_COIN_ITEM();
-					box_COIN_ITEM.num = int.Parse(array2[num]);
-					box_COIN_ITEM.weight = int.Parse(array2[num + 1]);
-					if (box_COIN_ITEM.weight > 0)
+					Data_Game.BOX_COIN_ITEM coinItem = new Data_Game.BOX_COIN_ITEM();
+					coinItem.num = int.Parse(items[column]);
+					coinItem.weight = int.Parse(items[column + 1]);
+					if (coinItem.weight > 0)
 					{
-						box_COIN_ITEM.min = num2;
-						box_COIN_ITEM.max = num2 + box_COIN_ITEM.weight - 1;
-						num2 = box_COIN_ITEM.max + 1;
-						level_BOX_ITEM.totalWeight += box_COIN_ITEM.weight;
-						level_BOX_ITEM.coinItems.Add(box_COIN_ITEM);
+						coinItem.min = nextMin;
+						coinItem.max = nextMin + coinItem.weight - 1;
+						nextMin = coinItem.max + 1;
+						levelBoxItem.totalWeight += coinItem.weight;
+						levelBoxItem.coinItems.Add(coinItem);
 					}
-					num += 2;
+					column += 2;
 				}
-				this.boxCoinDict.Add(key, level_BOX_ITEM);
+				this.boxCoinDict.Add(key, levelBoxItem);
 			}
 		}
 		return true;
@@ -417,12 +391,12 @@ public class Data_Game : MonoBehaviour
 		{
 			return 3;
 		}
-		int num = UnityEngine.Random.Range(0, this.boxCoinDict[levelId].totalWeight);
-		foreach (Data_Game.BOX_COIN_ITEM box_COIN_ITEM in this.boxCoinDict[levelId].coinItems)
+		int roll = UnityEngine.Random.Range(0, this.boxCoinDict[levelId].totalWeight);
+		foreach (Data_Game.BOX_COIN_ITEM coinItem in this.boxCoinDict[levelId].coinItems)
 		{
-			if (num >= box_COIN_ITEM.min && num <= box_COIN_ITEM.max)
+			if (roll >= coinItem.min && roll <= coinItem.max)
 			{
-				return box_COIN_ITEM.num;
+				return coinItem.num;
 			}
 		}
 		return 3;
@@ -460,9 +434,9 @@ public class Data_Game : MonoBehaviour
 
 	public bool IsLevelGotKey(int displayLevelId)
 	{
-		foreach (int num in this.levelAlreadyGotKeyList)
+		foreach (int level in this.levelAlreadyGotKeyList)
 		{
-			if (num == displayLevelId)
+			if (level == displayLevelId)
 			{
 				return true;
 			}
@@ -526,9 +500,9 @@ public class Data_Game : MonoBehaviour
 
 	public bool IsHerosGotForTreasureChest(int id)
 	{
-		foreach (int num in this.curGotHerosListForTreasureChest)
+		foreach (int gotId in this.curGotHerosListForTreasureChest)
 		{
-			if (num == id)
+			if (gotId == id)
 			{
 				return true;
 			}
