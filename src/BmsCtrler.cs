@@ -170,8 +170,7 @@ public class BMSCtrler
             string rsl = "";
             try
             {
-                var result = await (isAsync ? HTTP.Post(url, data) : HTTP.PostSyncRq(url, data));
-                rsl = result;
+                rsl = await (isAsync ? HTTP.Post(url, data) : HTTP.PostSyncRq(url, data));
             }
             catch (Exception e)
             {

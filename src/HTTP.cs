@@ -26,20 +26,20 @@ public static class HTTP {
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
         hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
-        byte[] array = Encoding.UTF8.GetBytes(postData);
-        hwRq.ContentLength = array.Length;
+        byte[] bytes = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = bytes.Length;
         using(Stream stream = await hwRq.GetRequestStreamAsync()) {
-            stream.Write(array, 0, array.Length);
+            stream.Write(bytes, 0, bytes.Length);
             stream.Close();
         }
 
-        HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
-        string text = responses.CharacterSet;
-        if(text == null || text.Length < 1) {
-            text = "UTF-8";
+        HttpWebResponse response = await hwRq.GetResponseAsync() as HttpWebResponse;
+        string charset = response.CharacterSet;
+        if(charset == null || charset.Length < 1) {
+            charset = "UTF-8";
         }
         string resStr;
-        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+        using(StreamReader streamReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charset))) {
             resStr = streamReader.ReadToEnd();
         }
 
@@ -68,20 +68,20 @@ public static class HTTP {
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
         hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
-        byte[] array = Encoding.UTF8.GetBytes(postData);
-        hwRq.ContentLength = array.Length;
+        byte[] bytes = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = bytes.Length;
         using(Stream stream = hwRq.GetRequestStream()) {
-            stream.Write(array, 0, array.Length);
+            stream.Write(bytes, 0, bytes.Length);
             stream.Close();
         }
 
-        HttpWebResponse responses = hwRq.GetResponse() as HttpWebResponse;
-        string text = responses.CharacterSet;
-        if(text == null || text.Length < 1) {
-            text = "UTF-8";
+        HttpWebResponse response = hwRq.GetResponse() as HttpWebResponse;
+        string charset = response.CharacterSet;
+        if(charset == null || charset.Length < 1) {
+            charset = "UTF-8";
         }
         string resStr;
-        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+        using(StreamReader streamReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charset))) {
             resStr = streamReader.ReadToEnd();
         }
 
@@ -95,20 +95,20 @@ public static class HTTP {
         hwRq.Method = "POST";
         hwRq.ContentType = "application/x-www-form-urlencoded";
         hwRq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
-        byte[] array = Encoding.UTF8.GetBytes(postData);
-        hwRq.ContentLength = array.Length;
+        byte[] bytes = Encoding.UTF8.GetBytes(postData);
+        hwRq.ContentLength = bytes.Length;
         using(Stream stream = hwRq.GetRequestStream()) {
-            stream.Write(array, 0, array.Length);
+            stream.Write(bytes, 0, bytes.Length);
             stream.Close();
         }
 
-        HttpWebResponse responses = await hwRq.GetResponseAsync() as HttpWebResponse;
-        string text = responses.CharacterSet;
-        if(text == null || text.Length < 1) {
-            text = "UTF-8";
+        HttpWebResponse response = await hwRq.GetResponseAsync() as HttpWebResponse;
+        string charset = response.CharacterSet;
+        if(charset == null || charset.Length < 1) {
+            charset = "UTF-8";
         }
         string resStr;
-        using(StreamReader streamReader = new StreamReader(responses.GetResponseStream(), Encoding.GetEncoding(text))) {
+        using(StreamReader streamReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charset))) {
             resStr = streamReader.ReadToEnd();
         }
 
