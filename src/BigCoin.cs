@@ -21,7 +21,7 @@ public class BigCoin : GameObjBase
 
     public override string GetMapCfgString()
     {
-        return 43 + ",";
+        return (int)Defines.GAME_OBJ_TYPE.GOT_BIG_COIN + ",";
     }
 
     public override Object LoadFromBinFile(ref BinaryReader br)

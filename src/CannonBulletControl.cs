@@ -21,30 +21,30 @@ public class CannonBulletControl : MonoBehaviour
     {
         // Start runs before the first Update, so the cached transform is ready when movement
         // begins.
-        this.myTransform = base.transform;
+        myTransform = transform;
     }
 
     private void Update()
     {
         // This stays zero for any fireDirection outside 0–3, so such a bullet never moves.
-        Vector3 value = Vector3.zero;
-        switch (this.fireDirection)
+        Vector3 direction = Vector3.zero;
+        switch (fireDirection)
         {
-            case 0:
-                value = Vector3.back;
+            case (int)DIRECTION.DOWN:
+                direction = Vector3.back;
                 break;
-            case 1:
-                value = Vector3.left;
+            case (int)DIRECTION.LEFT:
+                direction = Vector3.left;
                 break;
-            case 2:
-                value = Vector3.forward;
+            case (int)DIRECTION.UP:
+                direction = Vector3.forward;
                 break;
-            case 3:
-                value = Vector3.right;
+            case (int)DIRECTION.RIGHT:
+                direction = Vector3.right;
                 break;
         }
         // Space.World keeps the travel axis independent of the bullet's own rotation.
-        this.myTransform.Translate(value * this.speed * Time.deltaTime, Space.World);
+        myTransform.Translate(direction * speed * Time.deltaTime, Space.World);
     }
 
     private void OnTriggerEnter(Collider other)
@@ -55,10 +55,10 @@ public class CannonBulletControl : MonoBehaviour
             // a harmless touch.
             if (!Data_Game.instance.autoCreateRoadDotMode)
             {
-                PlayerControl component = other.transform.GetComponent<PlayerControl>();
-                if (!component.IsDead() && !component.IsInvincible())
+                PlayerControl pc = other.transform.GetComponent<PlayerControl>();
+                if (!pc.IsDead() && !pc.IsInvincible())
                 {
-                    component.KilledBy(base.gameObject);
+                    pc.KilledBy(gameObject);
                 }
             }
         }
@@ -66,17 +66,17 @@ public class CannonBulletControl : MonoBehaviour
         {
             // The effect appears at the position of the object that was hit, not at the bullet's
             // position.
-            this.PlayTouchWallFx(other.transform.position);
-            UnityEngine.Object.Destroy(base.gameObject);
+            PlayTouchWallFx(other.transform.position);
+            Destroy(gameObject);
         }
     }
 
     private void PlayTouchWallFx(Vector3 pos)
     {
-        var wallFx = UnityEngine.Object.Instantiate(this.touchWallFxPrefab);
+        var wallFx = Instantiate(touchWallFxPrefab);
         wallFx.transform.position = pos;
         // The effect removes itself 1.2 seconds after it spawns, even though the bullet is
         // destroyed straight away.
-        UnityEngine.Object.Destroy(wallFx, 1.2f);
+        Destroy(wallFx, 1.2f);
     }
 }

@@ -54,7 +54,7 @@ public class Elevator : GameObjBase
     {
         startMovingPos = pos;
         endMovingPos = pos;
-        if (direction == 0)
+        if (direction == (int)Defines.DIRECTION.X)
         {
             int minX = x - 1;
             while (minX >= 0 && IsWalkableType(ref map, minX, y))
@@ -93,15 +93,15 @@ public class Elevator : GameObjBase
 
     public override bool PostCreateInstanceInGame(GameObject go, string objDataParam)
     {
-        ElevatorData scrpt = go.GetComponent<ElevatorData>();
-        if (!scrpt)
+        ElevatorData elevatorData = go.GetComponent<ElevatorData>();
+        if (!elevatorData)
         {
             return false;
         }
-        if (scrpt.length > 1)
+        if (elevatorData.length > 1)
         {
             string prefabPath = Defines.PREFAB_ROOT_PATH + "enemies/Elevator";
-            for (int i = 0; i < scrpt.length - 1; ++i)
+            for (int i = 0; i < elevatorData.length - 1; ++i)
             {
                 GameObject elevatorObj = CommonHelper.CreatePrefabAtPathInGame(prefabPath);
                 Object.Destroy(elevatorObj.GetComponent<ElevatorControl>());
@@ -109,7 +109,7 @@ public class Elevator : GameObjBase
 
                 elevatorObj.transform.SetParent(go.transform);
                 Vector3 localPos = Vector3.zero;
-                if (scrpt.movingDirection == 0)
+                if (elevatorData.movingDirection == (int)Defines.DIRECTION.X)
                 {
                     localPos = new Vector3(i + 1, 0, 0);
                 }
@@ -119,15 +119,15 @@ public class Elevator : GameObjBase
                 }
                 elevatorObj.transform.localPosition = localPos;
             }
-            if (scrpt.movingDirection == 0)
+            if (elevatorData.movingDirection == (int)Defines.DIRECTION.X)
             {
-                go.GetComponent<BoxCollider>().center = new Vector3(0.5f *(scrpt.length - 1), go.GetComponent<BoxCollider>().center.y, go.GetComponent<BoxCollider>().center.z);
-                go.GetComponent<BoxCollider>().size = new Vector3(go.GetComponent<BoxCollider>().size.x * scrpt.length, go.GetComponent<BoxCollider>().size.y, go.GetComponent<BoxCollider>().size.z);
+                go.GetComponent<BoxCollider>().center = new Vector3(0.5f *(elevatorData.length - 1), go.GetComponent<BoxCollider>().center.y, go.GetComponent<BoxCollider>().center.z);
+                go.GetComponent<BoxCollider>().size = new Vector3(go.GetComponent<BoxCollider>().size.x * elevatorData.length, go.GetComponent<BoxCollider>().size.y, go.GetComponent<BoxCollider>().size.z);
             }
             else
             {
-                go.GetComponent<BoxCollider>().center = new Vector3(go.GetComponent<BoxCollider>().center.x, go.GetComponent<BoxCollider>().center.y, 0.5f *(scrpt.length - 1));
-                go.GetComponent<BoxCollider>().size = new Vector3(go.GetComponent<BoxCollider>().size.x, go.GetComponent<BoxCollider>().size.y, go.GetComponent<BoxCollider>().size.z * scrpt.length);
+                go.GetComponent<BoxCollider>().center = new Vector3(go.GetComponent<BoxCollider>().center.x, go.GetComponent<BoxCollider>().center.y, 0.5f *(elevatorData.length - 1));
+                go.GetComponent<BoxCollider>().size = new Vector3(go.GetComponent<BoxCollider>().size.x, go.GetComponent<BoxCollider>().size.y, go.GetComponent<BoxCollider>().size.z * elevatorData.length);
             }
         }
         return true;

@@ -75,19 +75,19 @@ public class FollowingDogControl : MonoBehaviour
     {
         if (direction == Vector3.left)
         {
-            this.transform.transform.localRotation = Quaternion.Euler(0, -90, 0);
+            transform.localRotation = Quaternion.Euler(0, -90, 0);
         }
         else if (direction == Vector3.right)
         {
-            this.transform.transform.localRotation = Quaternion.Euler(0, 90, 0);
+            transform.localRotation = Quaternion.Euler(0, 90, 0);
         }
         else if (direction == Vector3.forward)
         {
-            this.transform.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            transform.localRotation = Quaternion.Euler(0, 0, 0);
         }
         else if (direction == Vector3.back)
         {
-            this.transform.transform.localRotation = Quaternion.Euler(0, 180, 0);
+            transform.localRotation = Quaternion.Euler(0, 180, 0);
         }
     }
 

@@ -33,7 +33,7 @@ public class KeyBox : GameObjBase{
 
     public override string GetMapCfgString()
     {
-        string cfgString = 41 + ",";
+        string cfgString = (int)Defines.GAME_OBJ_TYPE.GOT_KEY + ",";
         return cfgString;
     }
 }

@@ -120,7 +120,7 @@ public class LevelCreator : MonoBehaviour {
     /// <param name="mat"></param>
     /// <param name="tagName"></param>
     /// <param name="matIndex">若为999则表示应用到所有材质上</param>
-    void AppleMatForOneGO(GameObject go, Material mat, string tagName, int matIndex = 999) {
+    void ApplyMatForOneGO(GameObject go, Material mat, string tagName, int matIndex = 999) {
         Renderer[] renderers = go.transform.GetComponentsInChildren<Renderer>();
         foreach(var render in renderers) {
             if(render.transform.tag != tagName) {
@@ -144,15 +144,15 @@ public class LevelCreator : MonoBehaviour {
 
     void ApplyMaterials(ref GameObject go) {
         if(go.tag == Defines.TAG_BACKGROUND) {
-            AppleMatForOneGO(go, bgMat, go.tag);
+            ApplyMatForOneGO(go, bgMat, go.tag);
         } else if(go.tag == Defines.TAG_FLOOR) {
-            AppleMatForOneGO(go, floorMat, go.tag);
+            ApplyMatForOneGO(go, floorMat, go.tag);
         } else if(go.tag == Defines.TAG_WALL) {
-            AppleMatForOneGO(go, wallMat, go.tag);
+            ApplyMatForOneGO(go, wallMat, go.tag);
         } else if(go.CompareTag(Defines.TAG_SIMPLE_PLATFORM) || go.CompareTag( Defines.TAG_MULTI_FUNCTION_PLATFORM)) {
-            AppleMatForOneGO( go , wallMat , go.tag , 1 ); // 应用第二种墙体材质
+            ApplyMatForOneGO( go , wallMat , go.tag , 1 ); // 应用第二种墙体材质
         } else if(go.CompareTag( Defines.TAG_ELEVATOR )) {
-            AppleMatForOneGO( go , wallMat , go.tag );
+            ApplyMatForOneGO( go , wallMat , go.tag );
         }
     }
 
@@ -410,7 +410,7 @@ public class LevelCreator : MonoBehaviour {
         if(path.Length == 0) {
             return new GameObject();
         }
-        UnityEngine.Object o = Resources.Load(path) as UnityEngine.Object;
+        UnityEngine.Object o = Resources.Load(path);
         if(!o) {
             Debug.Log("!!!!! path=" + path);
         }
@@ -451,7 +451,7 @@ public class LevelCreator : MonoBehaviour {
     public void TurnBackgroundToBlack()
     {
         foreach(GameObject bg in bgGameObjects) {
-            AppleMatForOneGO(bg, this.blackMat, bg.tag);
+            ApplyMatForOneGO(bg, this.blackMat, bg.tag);
         }
     }
 

@@ -141,7 +141,7 @@ public class MultiFunctionPlatform : GameObjBase{
     }
 
     public override bool PostCreateInstanceInGame(GameObject go, string objDataParam){
-        MultiFunctionPlatformData data = (MultiFunctionPlatformData)go.GetComponent<MultiFunctionPlatformData>();
+        MultiFunctionPlatformData data = go.GetComponent<MultiFunctionPlatformData>();
         if(!data){
             return false;
         }
@@ -153,7 +153,7 @@ public class MultiFunctionPlatform : GameObjBase{
     }
 
     public override bool ExportToBinFile(GameObject go, ref BinaryWriter bw){
-        MultiFunctionPlatformData data = (MultiFunctionPlatformData)go.GetComponent<MultiFunctionPlatformData>();
+        MultiFunctionPlatformData data = go.GetComponent<MultiFunctionPlatformData>();
         if(!data){
             return false;
         }
@@ -162,7 +162,7 @@ public class MultiFunctionPlatform : GameObjBase{
     }
 
     public override bool ExportToJsonFile(GameObject go, ref JsonWriter writer){
-        MultiFunctionPlatformData data = (MultiFunctionPlatformData)go.GetComponent<MultiFunctionPlatformData>();
+        MultiFunctionPlatformData data = go.GetComponent<MultiFunctionPlatformData>();
         if(!data){
             return false;
         }

@@ -427,8 +427,7 @@ public class PlayerControl : MonoBehaviour {
             return;
         }
 
-        bool flag = VideoADHelper.instance.PlayFullScreenVideoAD((result) => { OnVideoADEvent(result); });
-        if (!flag) {
+        if (!VideoADHelper.instance.PlayFullScreenVideoAD((result) => { OnVideoADEvent(result); })) {
             VideoADSucceeded();
         }
     }

@@ -20,7 +20,7 @@ public class SimplePlatform : GameObjBase
         {
             int rot = 0;
             int.TryParse(temp[1], out rot);
-            data.rotationDirection = (int)rot;
+            data.rotationDirection = rot;
         }
 
         data.stayTime = 2.0f;

@@ -10,8 +10,8 @@ public class TestGetModuleSize : MonoBehaviour
     {
         cd = GetComponent<MeshCollider>();
         Debug.Log("--- screen width = " + Screen.width + ",height=" + Screen.height);
-        float scale_x = 11 * (float)Screen.width / (float)1125;
-        float scale_y = 28 * (float)Screen.height / (float)2436;
+        float scale_x = 11 * (float)Screen.width / 1125f;
+        float scale_y = 28 * (float)Screen.height / 2436f;
 
         Debug.Log("scale_x=" + scale_x + ",scale_y=" + scale_y);
 

@@ -100,9 +100,9 @@ public class TrampolineMgr
         }        
         else
         {
-            List<TRAMPOLINE_ITEM> dict = new List<TRAMPOLINE_ITEM>();
-            dict.Add(item);
-            trampolineDict.Add(comp.groupId, dict);
+            List<TRAMPOLINE_ITEM> items = new List<TRAMPOLINE_ITEM>();
+            items.Add(item);
+            trampolineDict.Add(comp.groupId, items);
         }
     }
 
