@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStub;
 using Xunit;
 
-// Job 13: video ads through VideoADHelper, CSJCtrler and the ad SDK, the result (1 done, 2 failed) reaching the caller.
+// Video ads through VideoADHelper, CSJCtrler and the ad SDK, the result (1 done, 2 failed) reaching the caller.
 public class AdTests : GameTest
 {
     readonly List<int> results = new List<int>();

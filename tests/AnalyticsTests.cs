@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityStub;
 using Xunit;
 
-// Job 14: UBDA events through BMSCtrler to the analytics server stand-in; WonderTracker; HTTP against 127.0.0.1.
+// Analytics: UBDA events through BMSCtrler to the analytics server stand-in; WonderTracker; HTTP against 127.0.0.1.
 public class AnalyticsTests : GameTest
 {
     readonly BmsServer server = new BmsServer();

@@ -7,7 +7,7 @@ using Xunit;
 using Box = TreasureChestManager.BOX_ITEM;
 using OUT = TreasureChestManager.OUTPUT_TYPE;
 
-// Job 10 (treasure chest) and the rules it rests on.
+// The treasure chest and the rules it rests on.
 public class ChestTests : GameTest
 {
     // Data_Game as the scene makes it, from the saved values given as "key=value" pairs.

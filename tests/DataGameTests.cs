@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStub;
 using Xunit;
 
-// Data_Game reads the level list, the box-coin table and the saved progress (job 1's data part).
+// Data_Game reads the level list, the box-coin table and the saved progress.
 public class DataGameTests : GameTest
 {
     static Data_Game Start()

@@ -6,7 +6,7 @@ using UnityStub;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Job 4: the traps and enemies of the hazard level (Resources/LevelData/3.bytes) acting on the player.
+// The traps and enemies of the hazard level (Resources/LevelData/3.bytes) acting on the player.
 public class HazardTests : GameTest
 {
     [Fact]

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using UnityStub;
 using Xunit;
 
-// The helpers src/ offers other code (job 15), each through its own code on the stand-in engine.
+// The helpers src/ offers other code, each through its own code on the stand-in engine.
 public class HelperTests : GameTest
 {
     public enum St { Idle, Run, Dead }

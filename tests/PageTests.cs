@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityStub;
 using Xunit;
 
-// Jobs 6, 7, 9 and 11 (level complete, level select, new skin, settings) through the booted scene, and the rules they rest on.
+// Level complete, level select, new skin and settings through the booted scene, and the rules they rest on.
 public class PageTests : GameTest
 {
     internal static void Press(Button b) => Assert.True(b.Press(), b.name + " did not take the press");

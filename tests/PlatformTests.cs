@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStub;
 using Xunit;
 
-// Job 5: the special platforms and blocks of the hazard level (Resources/LevelData/3.bytes).
+// The special platforms and blocks of the hazard level (Resources/LevelData/3.bytes).
 public class PlatformTests : GameTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityStub;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 3 (play: swipes, road dots, coins, keys, power bar) and the first half of job 6 (reaching the end point).
+// Play (swipes, road dots, coins, keys, power bar) and reaching the end point.
 public class PlayTests : GameTest
 {
     void Play(params string[] swipes)

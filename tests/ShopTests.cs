@@ -5,7 +5,7 @@ using UnityStub;
 using Xunit;
 using S = ShopManager.SHOP_ITEM_STATUS;
 
-// Job 8 (shop) and the rules it rests on. Shop table: 1 default, 2 coins 50 (+10%), 3 level 3, 4 road dots 20 (+20%), 5 chest.
+// The shop and the rules it rests on. Shop table: 1 default, 2 coins 50 (+10%), 3 level 3, 4 road dots 20 (+20%), 5 chest.
 public class ShopTests : GameTest
 {
     static Data_Game Data(params string[] prefs)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStub;
 using Xunit;
 
-// Job 12: AudioManager's effects and background music on the AudioSource stand-in.
+// Sound: AudioManager's effects and background music on the AudioSource stand-in.
 public class SoundTests : GameTest
 {
     AudioManager audio;

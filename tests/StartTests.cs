@@ -4,7 +4,7 @@ using UnityStub;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 1 (start the game: scene 0, saved progress, home page and HUD) and job 2 (load a level from its file).
+// Starting the game (scene 0, saved progress, home page and HUD) and loading a level from its file.
 public class StartTests : GameTest
 {
     static Vector3 At(string name) => GameObject.Find(name).transform.position;
