@@ -18,20 +18,20 @@ public class CoinControl : MonoBehaviour
 
     private void DoDropIntoFloorAndFlying(GameObject coinIconGO)
     {
-        float rag = Random.Range(-1f, 1f);
-        float rbg = Random.Range(-1f, 1f);
+        float offsetX = Random.Range(-1f, 1f);
+        float offsetZ = Random.Range(-1f, 1f);
         float extY = Random.Range(-0.5f, 0.5f);
-        target0 = new Vector3(transform.position.x + rag, 13f + extY, transform.position.z + rbg);
+        target0 = new Vector3(transform.position.x + offsetX, 13f + extY, transform.position.z + offsetZ);
 
         float timeLenth = Random.Range(0.35f, 0.4f);
         Tweener mover1 = transform.DOMove(target0, timeLenth);
         sequence.Append(mover1);
         sequence.AppendInterval(0f);
 
-        rag = Random.Range(-3f, 3f);
-        rbg = Random.Range(-3f, 3f);
+        offsetX = Random.Range(-3f, 3f);
+        offsetZ = Random.Range(-3f, 3f);
         extY = Random.Range(-0.5f, 0.5f);
-        target1 = new Vector3(transform.position.x + rag, 0.5f + extY, transform.position.z + rbg);
+        target1 = new Vector3(transform.position.x + offsetX, 0.5f + extY, transform.position.z + offsetZ);
 
         float timeLenth2 = Random.Range(1f, 1.2f);
         Tweener mover2 = transform.DOMove(target1, timeLenth2);
