@@ -307,14 +307,14 @@ public class Timer : MonoBehaviour
         /// </summary>
         void RunCurIndex()
         {
-            Data action = datas[curIndex];
-            action.action();
+            Data entry = datas[curIndex];
+            entry.action();
 
             curIndex += 1;
             if (curIndex >= datas.Count)
                 return;
 
-            timer = SetTimeOut(RunCurIndex, action.delay);
+            timer = SetTimeOut(RunCurIndex, entry.delay);
         }
     }
 
@@ -446,10 +446,10 @@ public class Timer : MonoBehaviour
             Record("");
         }
 
-        List<_> records = new List<_>();
+        List<Mark> records = new List<Mark>();
         System.Diagnostics.Stopwatch sw
             = new System.Diagnostics.Stopwatch();
-        class _
+        class Mark
         {
             //名字
             public string name;
@@ -462,7 +462,7 @@ public class Timer : MonoBehaviour
         /// </summary>
         public void Record(string mark)
         {
-            records.Add(new _()
+            records.Add(new Mark()
             {
                 name = mark,
                 ticks = sw.Elapsed.Ticks,
@@ -476,12 +476,12 @@ public class Timer : MonoBehaviour
             string content = "\n";    //用来显示
             // Walks the marks in order and measures each gap from the previous mark, labelling it
             // with the later mark's name.
-            _ prevPoint = records[0];
+            Mark prevPoint = records[0];
             long totalTicks = prevPoint.ticks;
 
             for (int i = 1; i < records.Count; i++)
             {
-                _ rec = records[i];
+                Mark rec = records[i];
                 // Example: marks at 0, 500 and 1700 ticks give gaps of 500 and 1200 ticks, written
                 // as 0.0500 and 0.1200 after the 0.0001 scale.
                 content += rec.name + " : "
