@@ -311,25 +311,25 @@ public class UI_HUD : UIPageBase
 
     public void UpdateKey(bool anim = true)
     {
-        int num = Data_Game.instance.GetCurKeyCount();
+        int keyCount = Data_Game.instance.GetCurKeyCount();
         // Only three key slots exist, so a count of 5 shows three keys.
-        if (num > 3)
+        if (keyCount > 3)
         {
-            num = 3;
+            keyCount = 3;
         }
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < keyCount; i++)
         {
             unlockKeys[i].SetActive(true);
             lockedKeys[i].SetActive(false);
         }
 
-        if (num > 0)
+        if (keyCount > 0)
         {
             if (anim)
             {
                 // The newest key is the last unlocked slot: with 2 keys, slot 1 shakes.
-                Image icon = unlockKeys[num - 1].GetComponent<Image>();
+                Image icon = unlockKeys[keyCount - 1].GetComponent<Image>();
                 if (icon && !keyIconAnimInProgress)
                 {
                     keyIconAnimInProgress = true;

@@ -190,7 +190,6 @@ public class UI_NewShopPage : UIPageBase {
             curShowModel = null;
         }
 
-        int preSkinId = skinId;
 
         bool isLock = false;
         if (itemInfo.status != ShopManager.SHOP_ITEM_STATUS.USED) {
@@ -204,7 +203,7 @@ public class UI_NewShopPage : UIPageBase {
             }
         }
 
-        var res = Resources.Load("Prefabs/players/player" + preSkinId);
+        var res = Resources.Load("Prefabs/players/player" + skinId);
         curShowModel = Instantiate(res) as GameObject;
         curShowModel.tag = "Untagged";
         Destroy(curShowModel.GetComponent<PlayerControl>());

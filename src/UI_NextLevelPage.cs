@@ -276,15 +276,15 @@ public class UI_NextLevelPage : UIPageBase
         UI_HUD.instance.SetCoins(Data_Game.instance.Coins, false);
         UI_HUD.instance.SetCurLevel(this.curLevel);
         this.curCoins = curCoins;
-        newScore = (float)curCoins;
+        newScore = curCoins;
     }
 
     public void ShowCoinsAnim()
     {
         mScoreSequence.Append(DOTween.To((value) =>
         {
-            double str = Math.Floor(value);
-            curCoinsText.text = str.ToString();
+            double floored = Math.Floor(value);
+            curCoinsText.text = floored.ToString();
         }, mOldScore, newScore, 0.4f));
 
         mOldScore = newScore;

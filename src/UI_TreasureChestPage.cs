@@ -286,14 +286,14 @@ public class UI_TreasureChestPage : UIPageBase
 			float offX = Random.Range(-0.55f, 0.55f);
 			float offY = Random.Range(0.5f, 1f);
 			float timeInterval = Random.Range(0.2f, 0.5f);
-			var itemSeq = img.rectTransform.DOMove(new Vector2(img.transform.position.x + offX, img.transform.position.y - offY), timeInterval);
-			itemSeq.SetEase(Ease.InBounce);
-			itemSeq.onComplete = () =>
+			var itemTween = img.rectTransform.DOMove(new Vector2(img.transform.position.x + offX, img.transform.position.y - offY), timeInterval);
+			itemTween.SetEase(Ease.InBounce);
+			itemTween.onComplete = () =>
 			{
 				img.rectTransform.DOShakePosition(0.1f, 25);
 			};
 
-			mysequence.Join(itemSeq);
+			mysequence.Join(itemTween);
 		}
 
 		mysequence.AppendInterval(0.7f);
@@ -302,11 +302,11 @@ public class UI_TreasureChestPage : UIPageBase
 		foreach (Image img in coins)
 		{
 			float timeInterval = Random.Range(0.2f, 0.6f);
-			var itemSeq = img.rectTransform.DOMove(new Vector3(coinBar.rectTransform.position.x, coinBar.rectTransform.position.y, coinBar.rectTransform.position.z), timeInterval);
+			var itemTween = img.rectTransform.DOMove(new Vector3(coinBar.rectTransform.position.x, coinBar.rectTransform.position.y, coinBar.rectTransform.position.z), timeInterval);
 			if (!IsInvoking("PlayFlyingCoinsSFX"))
 				InvokeRepeating("PlayFlyingCoinsSFX", 0.25f, 0.18f);
-			itemSeq.SetEase(Ease.InCubic);
-			mysequence.Join(itemSeq);
+			itemTween.SetEase(Ease.InCubic);
+			mysequence.Join(itemTween);
 		}
 
 		mysequence.onComplete = () =>
