@@ -109,38 +109,38 @@ public class TreasureChestManager
     private int GetOneAvailableSkin()
     {
         List<int> availableSkinLists = GetAvailableSkinList();
-        List<int> gotSkins = new List<int>();
+        List<int> notGotSkins = new List<int>();
 
         foreach (int skin in availableSkinLists)
         {
             if (!Data_Game.instance.IsHerosGotForTreasureChest(skin))
             {
-                gotSkins.Add(skin);
+                notGotSkins.Add(skin);
             }
         }
 
-        if (gotSkins.Count == 0)
+        if (notGotSkins.Count == 0)
         {
             return 0;
         }
 
-        int index = UnityEngine.Random.Range(0, gotSkins.Count);
-        return gotSkins[index];
+        int index = UnityEngine.Random.Range(0, notGotSkins.Count);
+        return notGotSkins[index];
     }
 
     /// <summary>
-    /// Fills slots mixIdx through maxIdx inclusive. Until a skin has been placed anywhere, each
+    /// Fills slots minIdx through maxIdx inclusive. Until a skin has been placed anywhere, each
     /// slot first rolls for one, and a skin slot does not count toward coins. The first two coin
     /// slots each get a random 10–45% share of coinsBase, and the third gets what is left:
     /// coinsBase 100 with rolls of 30 and 20 leaves 50. Any amount at or below zero becomes 1.
     /// </summary>
-    private void GenerateBoxOuputFor(int coinsBase, float skinProp, int mixIdx, int maxIdx, ref bool gotSkin)
+    private void GenerateBoxOuputFor(int coinsBase, float skinProp, int minIdx, int maxIdx, ref bool gotSkin)
     {       
         int remain = coinsBase;
         int count = 0;
         int sum = 0;
 
-        for (int i = mixIdx; i <= maxIdx; i++)
+        for (int i = minIdx; i <= maxIdx; i++)
         {
             if (!gotSkin)
             {
@@ -213,11 +213,9 @@ public class TreasureChestManager
     /// </summary>
     public void GenerateBoxOuput ()
     {
-        int times = Data_Game.instance.GetCurOpenTreasureChestTimes();
-
         float propSkin = 0.4f;
 
-        int avgCoins = Mathf.RoundToInt((float)Data_Game.instance.GetCurCoinsTotalCountForKeysGot() / (float)Data_Game.instance.GetCurLevelTotalCountForKeysGot());
+        int avgCoins = Mathf.RoundToInt((float)Data_Game.instance.GetCurCoinsTotalCountForKeysGot() / Data_Game.instance.GetCurLevelTotalCountForKeysGot());
         bool gotSkin = false;
 
         float M = GetCoinsMValue();
