@@ -44,7 +44,7 @@ public static class Prefabs
         for (int i = 0; i < 2; i++) Child(ex, "part" + i, typeof(Rigidbody)).GetComponent<Rigidbody>().isKinematic = true;
         Reg("traps/Explosion_block", ex);
         var bullet = Make("CannonBullet", "Untagged", 0, new Vector3(0.3f, 0.3f, 0.3f), true, Kinematic, typeof(CannonBulletControl)); Blanks(bullet);
-        foreach (var (dir, fire) in new[] { ("down", 0), ("left", 1), ("up", 2), ("right", 3) })
+        foreach (var (dir, fire) in new[] { ("down", (int)CannonBulletControl.DIRECTION.DOWN), ("left", (int)CannonBulletControl.DIRECTION.LEFT), ("up", (int)CannonBulletControl.DIRECTION.UP), ("right", (int)CannonBulletControl.DIRECTION.RIGHT) })
         {
             var cn = Make("Cannon_" + dir, "CannonTower", Wall, One, false, None, typeof(CannonData), typeof(CannonControl), typeof(Animator));
             var cc = cn.GetComponent<CannonControl>();
