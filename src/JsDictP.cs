@@ -11,7 +11,7 @@ using UnityEngine;
 /// <typeparam name="T"></typeparam>
 public class JsDictP<T> : JsDict<T>
 {
-    public new T this[int i]
+    public T this[int i]
     {
         get
         {
@@ -28,7 +28,7 @@ public class JsDictP<T> : JsDict<T>
     /// Enum keys use the member name, so Color.Red and the string "Red" address the same entry, but
     /// its numeric value as an int does not.
     /// </summary>
-    public new T this[System.Enum e]
+    public T this[System.Enum e]
     {
         get
         {
