@@ -37,7 +37,7 @@ public class KeyBoxControl : MonoBehaviour
     {
         for (int index = 0; index < this.transform.childCount; index++)
         {
-            Rigidbody rb = this.transform.GetChild(index).transform.GetComponent<Rigidbody>();
+            Rigidbody rb = this.transform.GetChild(index).GetComponent<Rigidbody>();
             if (rb)
             {
                 rb.constraints = ~RigidbodyConstraints.FreezeAll;
@@ -53,7 +53,7 @@ public class KeyBoxControl : MonoBehaviour
     {
         for (int index = 0; index < this.transform.childCount; index++)
         {
-            Transform t = this.transform.GetChild(index).GetComponent<Transform>();
+            Transform t = this.transform.GetChild(index);
             if (t)
             {
                 Destroy(t.gameObject);

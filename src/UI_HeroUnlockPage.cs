@@ -113,7 +113,7 @@ public class UI_HeroUnlockPage : UIPageBase
 
         base.Start();
 
-        fifo = page.gameObject.transform.GetComponent<UI_FadeInFadeOut>();
+        fifo = page.GetComponent<UI_FadeInFadeOut>();
 
         newItemUnlockPanelOkButton.onClick.AddListener(
             () =>

@@ -87,7 +87,7 @@ public class UI_InGamePage : UIPageBase {
         Vector3 pos = new Vector3(100, -100, 0);
         var clone = Instantiate<Text>(gotRoadDotTipPrefab, pos, Quaternion.identity);
         clone.text = rdNum.ToString();
-        clone.GetComponent<Transform>().SetParent(GameObject.Find("IngamePage").GetComponent<Transform>(),false);
+        clone.transform.SetParent(GameObject.Find("IngamePage").transform,false);
 
         DoFlying(clone);
     }
